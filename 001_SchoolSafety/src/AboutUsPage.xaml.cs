@@ -1,4 +1,3 @@
-using SchoolSafety.APIMethod;
 using System;
 using System.Linq;
 using Xamarin.Essentials;

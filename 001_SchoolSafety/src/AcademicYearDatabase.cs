@@ -34,7 +34,7 @@ namespace SchoolSafety
         /// The query text and its "?" arguments come from the caller; the result is materialised
         /// into a list before returning.
         /// </summary>
-        public IEnumerable<AcademicYear> GetAcademicYear(String Querryhere, string[] array)
+        public IEnumerable<AcademicYear> GetAcademicYear(String Querryhere, params string[] array)
         {
             return conn.Query<AcademicYear>(Querryhere, array).ToList();
         }

@@ -1,6 +1,3 @@
-using SchoolSafety.Model;
-using SchoolSafety.ModelView;
-using SchoolSafety.Services;
 using System;
 using System.Linq;
 using System.Net.Http.Headers;
@@ -9,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SchoolSafety
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AddNewInstititePage : ContentPage
     {
         /// <summary>

@@ -1,4 +1,3 @@
-using SchoolSafety.Database;
 using SchoolSafety.Models;
 using System;
 using System.Collections.Generic;
@@ -13,6 +12,57 @@ namespace SchoolSafety
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AddNewInstititePage : ContentPage
     {
+        BlockMasterDatabase blockMasterDatabase;
+        List<BlockMaster> ListBlockMasters;
+        List<KeyValuePair<Entry, string>> MandatoryFields;
+        List<KeyValuePair<Picker, string>> MandatoryPickers;
+
+        /// <summary>
+        /// Opens the form for a UDISE code the directory knows. The pickers are filled from the
+        /// masters, and the fields the directory gave (App.ListInstituteDetails) are preselected.
+        /// </summary>
+        public AddNewInstititePage(string udise)
+        {
+            InitializeComponent();
+
+            MandatoryFields = new List<KeyValuePair<Entry, string>>();
+            MandatoryPickers = new List<KeyValuePair<Picker, string>>();
+            blockMasterDatabase = new BlockMasterDatabase();
+            Entry_Udise.Text = udise;
+            bool english = Preferences.Get("LanguageCode", "en") == "en";
+            Picker_sex.ItemsSource = english ? App.Gender_En : App.Gender_Hi;
+
+            Device.BeginInvokeOnMainThread(async () =>
+            {
+                Loading_activity.IsVisible = true;
+                await HitService.GetDistrictMaster();
+                await HitService.GetInstitutionType();
+                await HitService.GetInstitutionFundedBy();
+                await HitService.GetAcademicYear();
+                Picker_District.ItemsSource = App.ListDistrictMasters;
+                Picker_District.ItemDisplayBinding = new Binding(english ? "dist_name" : "dist_name_hi");
+                Picker_institution_type.ItemsSource = App.ListInstitutionType;
+                Picker_institution_type.ItemDisplayBinding = new Binding(english ? "institution_type_desc" : "institution_type_desc_hi");
+                Picker_institution_funded_by.ItemsSource = App.ListInstitutionFundedBy;
+                Picker_institution_funded_by.ItemDisplayBinding = new Binding(english ? "institution_funded_by_desc" : "institution_funded_by_desc_hi");
+                Picker_academic_year.ItemsSource = App.ListAcademicYear;
+                Picker_academic_year.ItemDisplayBinding = new Binding("Academicyearsession");
+                if (App.ListInstituteDetails.Any())
+                {
+                    InstituteDetails known = App.ListInstituteDetails.ElementAt(0);
+                    Entry_institution_name.Text = known.institution_name;
+                    Picker_institution_type.SelectedIndex = App.ListInstitutionType.FindIndex(x => x.institution_type_id == known.institution_type);
+                    Picker_institution_funded_by.SelectedIndex = App.ListInstitutionFundedBy.FindIndex(x => x.institution_funded_by == known.institution_funded_by);
+                    // Fires Picker_District_SelectedIndexChanged, which loads the blocks and
+                    // selects the known block.
+                    Picker_District.SelectedIndex = App.ListDistrictMasters.FindIndex(x => x.dist_code == known.dist_cd);
+                }
+                Loading_activity.IsVisible = false;
+            });
+
+            FillLable();
+        }
+
         /// <summary>
         /// Builds the lists of mandatory entries and pickers with their validation messages, then
         /// loads the screen text for the current language. Each message is added in the order it

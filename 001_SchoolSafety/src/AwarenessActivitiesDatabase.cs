@@ -73,7 +73,7 @@ namespace SchoolSafety
             conn.CreateTable<AwarenessActivities>();
         }
 
-        public IEnumerable<AwarenessActivities> GetAwarenessActivities(String Querryhere, string[] array)
+        public IEnumerable<AwarenessActivities> GetAwarenessActivities(String Querryhere, params string[] array)
         {
             return conn.Query<AwarenessActivities>(Querryhere, array).ToList();
         }

@@ -32,7 +32,7 @@ namespace SchoolSafety
             conn.CreateTable<AwarenessActivityMenu>();
         }
 
-        public IEnumerable<AwarenessActivityMenu> GetAwarenessActivityMenu(String Querryhere, string[] array)
+        public IEnumerable<AwarenessActivityMenu> GetAwarenessActivityMenu(String Querryhere, params string[] array)
         {
             return conn.Query<AwarenessActivityMenu>(Querryhere, array).ToList();
         }

@@ -47,7 +47,7 @@ namespace SchoolSafety
         /// <summary>
         /// Arbitrary query with positional "?" parameters, mapped onto BlockMaster columns by name.
         /// </summary>
-        public IEnumerable<BlockMaster> CustomToBlockMaster(String query, String[] parm)
+        public IEnumerable<BlockMaster> CustomToBlockMaster(String query, params String[] parm)
         {
                
             return (from data in conn.Query<BlockMaster>(query, parm)

@@ -63,7 +63,7 @@ namespace SchoolSafety
         /// Caller supplies both the SQL and its positional arguments; results are returned as a
         /// list.
         /// </summary>
-        public IEnumerable<Building> GetBuilding(String Querryhere, string[] array)
+        public IEnumerable<Building> GetBuilding(String Querryhere, params string[] array)
         {
             return conn.Query<Building>(Querryhere, array).ToList();
         }

@@ -31,7 +31,7 @@ namespace SchoolSafety
             conn.CreateTable<BuildingDescMaster>();
         }
 
-        public IEnumerable<BuildingDescMaster> GetBuildingDescMaster(String Querryhere, string[] array)
+        public IEnumerable<BuildingDescMaster> GetBuildingDescMaster(String Querryhere, params string[] array)
         {
             return conn.Query<BuildingDescMaster>(Querryhere, array).ToList();
         }

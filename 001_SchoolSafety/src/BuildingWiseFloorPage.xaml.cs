@@ -61,7 +61,7 @@ namespace SchoolSafety
         /// </summary>
         private async void DetailedList_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            var itemTap = e.Item as BuildingMaster;
+            var itemTap = e.Item as Building;
 
             Loading_activity.IsVisible = true;
 

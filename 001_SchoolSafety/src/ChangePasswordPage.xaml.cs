@@ -1,4 +1,3 @@
-using New_SchoolSafety.DataBase;
 using System;
 using System.Linq;
 using Xamarin.Forms;

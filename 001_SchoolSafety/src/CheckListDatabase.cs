@@ -40,7 +40,7 @@ namespace SchoolSafety
         /// <summary>
         /// Returns the rows produced by the caller's query and its positional "?" arguments.
         /// </summary>
-        public IEnumerable<CheckList> GetCheckList(String Querryhere, string[] array)
+        public IEnumerable<CheckList> GetCheckList(String Querryhere, params string[] array)
         {
             return conn.Query<CheckList>(Querryhere, array).ToList();
         }

@@ -17,7 +17,7 @@ namespace SchoolSafety
         }
 
 
-        public IEnumerable<DMCMemberDesignation> GetDMCMemberDesignation(string Querryhere, string[] array)
+        public IEnumerable<DMCMemberDesignation> GetDMCMemberDesignation(string Querryhere, params string[] array)
         {
             // Each array entry binds to the next ? placeholder in the query text.
             return conn.Query<DMCMemberDesignation>(Querryhere, array).ToList();

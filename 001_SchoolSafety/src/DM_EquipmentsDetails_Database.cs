@@ -17,7 +17,7 @@ namespace SchoolSafety
         }
 
 
-        public IEnumerable<DM_EquipmentsDetails> GetDM_EquipmentsDetails(string Querryhere, string[] array)
+        public IEnumerable<DM_EquipmentsDetails> GetDM_EquipmentsDetails(string Querryhere, params string[] array)
         {
             // The ? placeholders take the array values in order. No match returns an empty list.
             return conn.Query<DM_EquipmentsDetails>(Querryhere, array).ToList();

@@ -18,7 +18,7 @@ namespace SchoolSafety
         }
 
 
-        public IEnumerable<DM_Equipments> GetDM_Equipments(string Querryhere, string[] array)
+        public IEnumerable<DM_Equipments> GetDM_Equipments(string Querryhere, params string[] array)
         {
             // Array entries bind positionally to the ? placeholders.
             return conn.Query<DM_Equipments>(Querryhere, array).ToList();

@@ -1,4 +1,3 @@
-using SchoolSafety.Hit_Service;
 using System;
 using System.Collections.Generic;
 using System.Linq;

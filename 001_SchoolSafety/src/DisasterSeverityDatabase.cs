@@ -20,7 +20,7 @@ namespace SchoolSafety
         }
 
 
-        public IEnumerable<DisasterSeverity> GetDisasterSeverity(string Querryhere, string[] array)
+        public IEnumerable<DisasterSeverity> GetDisasterSeverity(string Querryhere, params string[] array)
         {
             // The array values bind in order to the ? placeholders in the query.
             return conn.Query<DisasterSeverity>(Querryhere, array).ToList();

@@ -20,7 +20,7 @@ namespace SchoolSafety
         }
 
 
-        public IEnumerable<Disaster_Pupup> GetDisaster_Pupup(string Querryhere, string[] array)
+        public IEnumerable<Disaster_Pupup> GetDisaster_Pupup(string Querryhere, params string[] array)
         {
             // The array values bind positionally to the ? placeholders. An empty result gives an
             // empty list.

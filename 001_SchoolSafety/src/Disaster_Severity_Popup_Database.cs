@@ -20,7 +20,7 @@ namespace SchoolSafety
         }
 
 
-        public IEnumerable<Disaster_Severity_Popup> GetDisaster_Severity_Popup(string Querryhere, string[] array)
+        public IEnumerable<Disaster_Severity_Popup> GetDisaster_Severity_Popup(string Querryhere, params string[] array)
         {
             // The parameters fill the ? placeholders in array order. A count mismatch raises a
             // SQLite error.

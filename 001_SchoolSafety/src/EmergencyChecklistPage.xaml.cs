@@ -1,5 +1,3 @@
-using SchoolSafety.DataBase;
-using SchoolSafety.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;

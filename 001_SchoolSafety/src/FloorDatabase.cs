@@ -17,7 +17,7 @@ namespace SchoolSafety
         }
 
 
-        public IEnumerable<Floor> GetFloor(string Querryhere, string[] array)
+        public IEnumerable<Floor> GetFloor(string Querryhere, params string[] array)
         {
             // The array values fill the ? placeholders in order.
             return conn.Query<Floor>(Querryhere, array).ToList();

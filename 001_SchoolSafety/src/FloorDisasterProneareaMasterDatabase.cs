@@ -18,7 +18,7 @@ namespace SchoolSafety
         }
 
 
-        public IEnumerable<FloorDisasterProneareaMaster> GetFloorDisasterProneareaMaster(string Querryhere, string[] array)
+        public IEnumerable<FloorDisasterProneareaMaster> GetFloorDisasterProneareaMaster(string Querryhere, params string[] array)
         {
             // Each array value binds to the next ? placeholder. An empty match gives an empty
             // list.
@@ -37,7 +37,7 @@ namespace SchoolSafety
             conn.Query<FloorDisasterProneareaMaster>("delete from FloorDisasterProneareaMaster");
             return "success";
         }
-        public string CustomFloorDisasterProneareaMaster(string Querryhere, string[] array)
+        public string CustomFloorDisasterProneareaMaster(string Querryhere, params string[] array)
         {
             conn.Query<FloorDisasterProneareaMaster>(Querryhere, array);
             return "success";

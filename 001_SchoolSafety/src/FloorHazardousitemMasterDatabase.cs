@@ -17,7 +17,7 @@ namespace SchoolSafety
         }
 
 
-        public IEnumerable<FloorHazardousitemMaster> GetFloorHazardousitemMaster(string Querryhere, string[] array)
+        public IEnumerable<FloorHazardousitemMaster> GetFloorHazardousitemMaster(string Querryhere, params string[] array)
         {
             // The array binds positionally to the ? placeholders in the query.
             return conn.Query<FloorHazardousitemMaster>(Querryhere, array).ToList();
@@ -36,7 +36,7 @@ namespace SchoolSafety
             conn.Query<FloorHazardousitemMaster>("delete from FloorHazardousitemMaster");
             return "success";
         }
-        public string CustomFloorHazardousitemMaster(string Querryhere, string[] array)
+        public string CustomFloorHazardousitemMaster(string Querryhere, params string[] array)
         {
             conn.Query<FloorHazardousitemMaster>(Querryhere, array);
             return "success";

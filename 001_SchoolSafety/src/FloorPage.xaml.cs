@@ -17,7 +17,7 @@ namespace SchoolSafety
         List<BuildingDescMaster> ListBuildingDesc;
         List<Floor> ListFloor;
 
-        public FloorPage(string BuildingID, string FloorID)
+        public FloorPage(string BuildingID, string FloorID = null)
         {
             InitializeComponent();
 

@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using System.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Plugin.Media.Abstractions;
 using SchoolSafety.Models;
 using Xamarin.Essentials;
 using Xamarin.Forms;

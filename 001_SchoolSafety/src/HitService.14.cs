@@ -1,5 +1,4 @@
 using Newtonsoft.Json.Linq;
-using Plugin.Media.Abstractions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

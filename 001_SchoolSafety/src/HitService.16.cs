@@ -1,6 +1,4 @@
-using HITSERVICE;
 using Newtonsoft.Json.Linq;
-using Plugin.Media.Abstractions;
 using SchoolSafety.Models;
 using System;
 using System.Collections.Generic;

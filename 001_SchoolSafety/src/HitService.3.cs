@@ -19,16 +19,9 @@ namespace SchoolSafety
     /// and reads the reply as a JSON object whose "Result" array holds the status in its first
     /// element.
     /// </summary>
-    public class HitService
+    public partial class HitService
     {
         #region "Proceducer Bind"
-        /// <summary>
-        /// These fields are shared across calls. Each method that uses one assigns a new database
-        /// object to it before reading, so a later call always replaces the earlier instance.
-        /// </summary>
-        public static InstitutionTypeDatabase institutionTypeDatabase;
-        public static AwarenessActivityMenuDatabase awarenessActivityMenuDatabase;
-        public static AwarenessActivitiesDatabase awarenessActivitiesDatabase;
         /// <summary>
         /// Refreshes the InstitutionType table, then loads App.ListInstitutionType from whatever
         /// the table holds. The list is therefore filled from the stored rows even when the request

@@ -13,10 +13,8 @@ using System.Web;
 
 namespace SchoolSafety
 {
-    public class HitService
+    public partial class HitService
     {
-        public static StaffDetailsDatabase staffDetailsDatabase;
-        public static SocialServicesDatabase socialServicesDatabase;
         public static async Task<int> forms_not_filled()
         {
            

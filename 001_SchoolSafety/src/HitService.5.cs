@@ -9,23 +9,15 @@ using System.Net;
 using System.Net.Sockets;
 using SchoolSafety;
 using Xamarin.Forms;
-using Plugin.Media.Abstractions;
-using Plugin.Media;
 using Xamarin.Essentials;
 using Xamarin.Forms.Xaml;
 using System.Web;
-using static SchoolSafety.Index;
 
 namespace SchoolSafety
 {
 
-    public class HitService
+    public partial class HitService
     {
-        /// <summary>
-        /// This static field is shared by all callers, and each call replaces it with a new
-        /// database instance.
-        /// </summary>
-        public static MockDrillDatabase mockDrillDatabase;
         /// <summary>
         /// Fetches the school's mock drill records and replaces the local copy with them. It
         /// returns 200 on success, the server's own Status_Code when the server reports a failure,

@@ -1,5 +1,3 @@
-using Plugin.Media;
-using Plugin.Media.Abstractions;
 using Xamarin.Forms;
 using System;
 using System.Net.Http;

@@ -1,8 +1,5 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Plugin.Media.Abstractions;
-using SchoolSafety.Views;
-using SimpleCrypto;
 using SQLite;
 using System;
 using System.Net.Http;

@@ -1,5 +1,4 @@
 using Newtonsoft.Json.Linq;
-using SchoolSafety.PMSSY.Login.OperatorLogin;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

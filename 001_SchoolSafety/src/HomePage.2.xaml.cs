@@ -1,14 +1,11 @@
 namespace SchoolSafety
 {
-    using SchoolSafety.PageModels;
     using System;
     using System.Collections.Generic;
     using System.Linq;
     using Xamarin.Essentials;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
-    using static SchoolSafety.MasterClass;
-    using static SchoolSafety.Utilities;
 
     public partial class HomePage : ContentPage
     {

@@ -1,5 +1,4 @@
 using SchoolSafety.Models;
-using SchoolSafety.Models.Descasting;
 using System;
 using System.Linq;
 using Xamarin.Forms;
@@ -9,6 +8,21 @@ namespace SchoolSafety
 {
     public partial class HomePage : ContentPage
     {
+        InstitutePrincipleDatabase institutePrincipleDatabase;
+        StudentDetailsDatabase studentDetailsDatabase;
+        StaffDetailsDatabase staffDetailsDatabase;
+        AwarenessActivitiesDatabase awarenessActivitiesDatabase;
+        MockDrillDatabase mockDrillDatabase;
+        SocialServicesDatabase SocialServicesDatabase;
+        DM_Equipments_Database dM_Equipments_Database;
+        TrainingDatabase trainingDatabase;
+
+        public HomePage()
+        {
+            InitializeComponent();
+            FillLable();
+        }
+
         /// <summary>
         /// This method runs as async void, so an exception from loading or fetching labels is not
         /// returned to any caller.

@@ -18,7 +18,7 @@ namespace SchoolSafety
             conn.CreateTable<IECMaster>();
         }
 
-        public IEnumerable<IECMaster> GetIECMaster(string Querryhere, string[] array)
+        public IEnumerable<IECMaster> GetIECMaster(string Querryhere, params string[] array)
         {
             // The query text is passed through unchanged, so values should be bound through the
             // array instead of being concatenated into it.

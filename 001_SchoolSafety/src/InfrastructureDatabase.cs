@@ -17,7 +17,7 @@ namespace SchoolSafety
             conn.CreateTable<Infrastructure>();
         }
 
-        public IEnumerable<Infrastructure> GetInfrastructure(string Querryhere, string[] array)
+        public IEnumerable<Infrastructure> GetInfrastructure(string Querryhere, params string[] array)
         {
             return conn.Query<Infrastructure>(Querryhere, array).ToList();
         }

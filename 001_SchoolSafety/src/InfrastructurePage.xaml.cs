@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
-using Plugin.Media;
-using Plugin.Media.Abstractions;
 
 namespace SchoolSafety
 {

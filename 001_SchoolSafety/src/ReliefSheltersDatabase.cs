@@ -16,7 +16,7 @@ namespace SchoolSafety
             conn.CreateTable<ReliefShelters>();
 
         }
-        public IEnumerable<ReliefShelters> GetReliefShelters(string Querryhere, string[] array)
+        public IEnumerable<ReliefShelters> GetReliefShelters(string Querryhere, params string[] array)
         {
             return (from x in conn.Query<ReliefShelters>(Querryhere, array)
                     select x).ToList();

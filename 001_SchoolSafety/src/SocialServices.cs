@@ -16,7 +16,7 @@ namespace SchoolSafety
             conn.CreateTable<SocialServices>();
         }
 
-        public IEnumerable<SocialServices> GetSocialServices(string Querryhere, string[] array)
+        public IEnumerable<SocialServices> GetSocialServices(string Querryhere, params string[] array)
         {
             return (from x in conn.Query<SocialServices>(Querryhere, array)
                     select x).ToList();
@@ -53,7 +53,7 @@ namespace SchoolSafety
             conn.CreateTable<SocialServicePopUp>();
 
         }
-        public IEnumerable<SocialServicePopUp> GetSocialServicePopUp(string Querryhere, string[] array)
+        public IEnumerable<SocialServicePopUp> GetSocialServicePopUp(string Querryhere, params string[] array)
         {
             return (from x in conn.Query<SocialServicePopUp>(Querryhere, array)
                     select x).ToList();
@@ -76,5 +76,46 @@ namespace SchoolSafety
             conn.Query<SocialServicePopUp>(Querryhere, array);
             return "success";
         }
+    }
+
+    /// <summary>
+    /// Nearest service (hospital, police, fire and so on) recorded by the school.
+    /// </summary>
+    public class SocialServices
+    {
+        public SocialServices()
+        {
+            Device.BeginInvokeOnMainThread(async () =>
+            {
+                Lbl_Name = await App.LableTextAsync("View_Nearest_Information", "Lbl_Name", "Name");
+                Lbl_Entity = await App.LableTextAsync("View_Nearest_Information", "Lbl_Entity", "Entity");
+                Lbl_Contact_No = await App.LableTextAsync("View_Nearest_Information", "Lbl_Contact_No", "Contact No.");
+                Lbl_Distance_In_KM = await App.LableTextAsync("View_Nearest_Information", "Lbl_Distance_In_KM", "Distance (in Km)");
+            });
+        }
+
+        public string udise_code { get; set; }
+        public string SSID { get; set; }
+        public string SSName { get; set; }
+        public string adm_div { get; set; }
+        public string name { get; set; }
+        public string std { get; set; }
+        public string tel_no { get; set; }
+        public string distance { get; set; }
+
+        public string Extra1 { get; set; }
+        public string Lbl_Name { get; set; }
+        public string Lbl_Entity { get; set; }
+        public string Lbl_Contact_No { get; set; }
+        public string Lbl_Distance_In_KM { get; set; }
+    }
+
+    /// <summary>
+    /// Entity type master of the nearest information; SSID 6 lists its sub-entities split by '/'.
+    /// </summary>
+    public class SocialServicePopUp
+    {
+        public string SSID { get; set; }
+        public string SSName { get; set; }
     }
 }

@@ -15,7 +15,7 @@ namespace SchoolSafety
             conn.CreateTable<StaffDetails>();
 
         }
-        public IEnumerable<StaffDetails> GetStaffDetails(string Querryhere, string[] array)
+        public IEnumerable<StaffDetails> GetStaffDetails(string Querryhere, params string[] array)
         {
             return (from x in conn.Query<StaffDetails>(Querryhere, array)
                     select x).ToList();
@@ -34,7 +34,7 @@ namespace SchoolSafety
         /// Executes caller-supplied SQL with positional parameters and returns "success" without
         /// reporting the number of rows affected.
         /// </summary>
-        public string CustomStaffDetails(string Querryhere, string[] array)
+        public string CustomStaffDetails(string Querryhere, params string[] array)
         {
             conn.Query<StaffDetails>(Querryhere, array);
             return "success";

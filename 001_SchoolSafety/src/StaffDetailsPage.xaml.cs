@@ -6,9 +6,7 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Plugin.Media;
 using System.Linq;
-using Plugin.Media.Abstractions;
 using Xamarin.Essentials;
 using Newtonsoft.Json;
 

@@ -43,7 +43,7 @@ namespace SchoolSafety
         /// Runs the same query as GetStructuredMitigation; the ToList call reads every row before
         /// returning.
         /// </summary>
-        public IEnumerable<StructuredMitigation> CustomStructuredMitigationList(string Querryhere, string[] array)
+        public IEnumerable<StructuredMitigation> CustomStructuredMitigationList(string Querryhere, params string[] array)
         {
             return (from x in conn.Query<StructuredMitigation>(Querryhere, array)
                     select x).ToList();

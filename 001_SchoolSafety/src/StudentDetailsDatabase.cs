@@ -20,7 +20,7 @@ namespace SchoolSafety
         /// <summary>
         /// Each row read creates a StudentDetails object, so every row starts its own label lookup.
         /// </summary>
-        public IEnumerable<StudentDetails> GetStudentDetails(string Querryhere, string[] array)
+        public IEnumerable<StudentDetails> GetStudentDetails(string Querryhere, params string[] array)
         {
             return (from x in conn.Query<StudentDetails>(Querryhere, array)
                     select x).ToList();
@@ -42,7 +42,7 @@ namespace SchoolSafety
         /// Runs the statement for its side effect with positional parameters, and always returns
         /// "success" when no exception is thrown.
         /// </summary>
-        public string CustomStudentDetails(string Querryhere, string[] array)
+        public string CustomStudentDetails(string Querryhere, params string[] array)
         {
             conn.Query<StudentDetails>(Querryhere, array);
             return "success";

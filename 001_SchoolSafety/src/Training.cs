@@ -103,7 +103,7 @@ namespace SchoolSafety
             conn.CreateTable<Training>();
         }
 
-        public IEnumerable<Training> GetTraining(string Querryhere, string[] array)
+        public IEnumerable<Training> GetTraining(string Querryhere, params string[] array)
         {
             // ToList runs the query immediately, so the result stays usable after the connection
             // changes.

@@ -8,7 +8,6 @@ using Page = Xamarin.Forms.Page;
 
 namespace SchoolSafety
 {
-    [XamlFilePath("HazardRisk/ViewDisasterSeverityPage.xaml")]
     public partial class ViewDisasterSeverityPage : ContentPage
     {
 

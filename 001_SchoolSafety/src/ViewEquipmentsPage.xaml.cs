@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Xamarin.Forms;
-using SchoolSafety.API.Model;
 namespace SchoolSafety
 { 
     public partial class ViewEquipmentsPage : ContentPage

@@ -1,4 +1,3 @@
-using SchoolSafety.SqLiteManager;
 using System;
 using System.Linq;
 using System.Net.Http;

@@ -1,4 +1,3 @@
-using Plugin.Media;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

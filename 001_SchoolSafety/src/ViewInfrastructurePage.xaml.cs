@@ -1,7 +1,4 @@
-using SchoolSafety.Infrastructure_Management.infraform;
-using SchoolSafety.commonclasses;
 using System;
-using SchoolSafety.staff_management.staffform;
 using System.Linq;
 using Xamarin.Forms;
 

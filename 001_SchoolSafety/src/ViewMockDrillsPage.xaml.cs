@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Plugin.Media;
 using System;
 using System.Collections.Generic;
 using System.Linq;

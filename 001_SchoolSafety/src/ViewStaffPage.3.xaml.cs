@@ -7,6 +7,9 @@ namespace SchoolSafety
     {
         private sealed partial class StaffItemTemplate
         {
+            internal object[] parentValues;
+            internal object root;
+
             /// <summary>
             /// Order here is display order: male, female, third gender, total, then disability and
             /// medication counts each followed by details. The non-teaching list must keep the same

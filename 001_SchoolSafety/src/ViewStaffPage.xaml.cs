@@ -7,6 +7,11 @@ namespace SchoolSafety
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ViewStaffPage: ContentPage
     {
+        // Built in code by InitializeComponent (ViewStaffPage.2.xaml.cs).
+        StackLayout Custom_Navigation;
+        Label Lbl_app_nav, Lbl_StaffDetailsTitle, Lbl_StaffDetailsDesc, Lbl_PleaseWait;
+        ListView DetailedList;
+        ContentView Loading_activity;
 
         public ViewStaffPage( string Query )
         {

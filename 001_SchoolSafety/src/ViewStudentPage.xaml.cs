@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using Plugin.Media;
-using Plugin.Media.Abstractions;
 
 using Xamarin.Forms;
 using Xamarin.Essentials;

@@ -1,9 +1,7 @@
-using SchoolSafety.PopUp_Pages;
 using System;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using System.ComponentModel.DataAnnotations;
 using Newtonsoft.Json;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Essentials;
