@@ -90,8 +90,10 @@ namespace SchoolSafety
                                             // The password check only runs when the installed
                                             // version is not older than the server's, so a user on
                                             // an outdated build is never routed to the
-                                            // change-password page by this method.
-                                            if (jsonObject["ApplicationRelatedDetails"]["App_Version"][0]["PasswordChange"].ToString() == "N")
+                                            // change-password page by this method. A change-password
+                                            // page already on screen is kept, as its own check would
+                                            // otherwise open it again and again.
+                                            if (jsonObject["ApplicationRelatedDetails"]["App_Version"][0]["PasswordChange"].ToString() == "N" && !(Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault() is ChangePasswordPage))
                                             {
 
                                                 // Replacing MainPage and returning early skips both

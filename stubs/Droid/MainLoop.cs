@@ -13,6 +13,7 @@ namespace SchoolSafety.Droid
     {
         readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         readonly Thread thread;
+        readonly List<IDisposable> subscriptions = new List<IDisposable>();
         int busy;
         public Exception Failure { get; private set; }
 
@@ -20,7 +21,13 @@ namespace SchoolSafety.Droid
         {
             thread = new Thread(Run) { IsBackground = true, Name = "main" };
             thread.Start();
-            DiagnosticListener.AllListeners.Subscribe(this);
+            subscriptions.Add(DiagnosticListener.AllListeners.Subscribe(this));
+        }
+
+        public void Stop()
+        {
+            subscriptions.ForEach(s => s.Dispose());
+            queue.CompleteAdding();
         }
 
         public bool IsMainThread => Thread.CurrentThread == thread;
@@ -38,8 +45,11 @@ namespace SchoolSafety.Droid
 
         public void Invoke(Action action)
         {
+            if (queue.IsAddingCompleted)
+                return;
             Interlocked.Increment(ref busy);
-            queue.Add(action);
+            try { queue.Add(action); }
+            catch (InvalidOperationException) { }
         }
 
         public override void Post(SendOrPostCallback d, object state) => Invoke(() => d(state));
@@ -67,8 +77,8 @@ namespace SchoolSafety.Droid
             while (quiet < 5)
             {
                 if (DateTime.UtcNow > limit)
-                    throw new TimeoutException("the app is still busy");
-                Thread.Sleep(10);
+                    throw new TimeoutException("the app is still busy: " + Volatile.Read(ref busy));
+                Thread.Sleep(2);
                 quiet = Volatile.Read(ref busy) == 0 ? quiet + 1 : 0;
             }
             if (Failure != null)
@@ -79,7 +89,7 @@ namespace SchoolSafety.Droid
         void IObserver<DiagnosticListener>.OnNext(DiagnosticListener listener)
         {
             if (listener.Name == "HttpHandlerDiagnosticListener")
-                listener.Subscribe(this, name => name.StartsWith("System.Net.Http.HttpRequestOut"));
+                subscriptions.Add(listener.Subscribe(this, name => name.StartsWith("System.Net.Http.HttpRequestOut")));
         }
 
         void IObserver<KeyValuePair<string, object>>.OnNext(KeyValuePair<string, object> value)

@@ -38,6 +38,11 @@ namespace SchoolSafety.Droid
                 App.Method_Name = serviceUrl.TrimEnd('/');
                 phone.App = new App();
                 phone.App.DescendantAdded += (sender, e) => Enable(e.Element);
+                phone.App.PropertyChanged += (sender, e) =>
+                {
+                    if (e.PropertyName == nameof(Application.MainPage))
+                        Enable(phone.App.MainPage);
+                };
                 Enable(phone.App.MainPage);
             });
             return phone;
@@ -66,6 +71,7 @@ namespace SchoolSafety.Droid
 
         public void Stop()
         {
+            Loop.Stop();
             MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
             MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
         }
