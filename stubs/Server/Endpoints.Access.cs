@@ -49,8 +49,8 @@ public static partial class Endpoints
         institute.Remove("password");
         institute["state_cd"] = institute.Get("state_cd").TrimStart('0');
         List<Row> principals;
-        lock (c.Service.Table("Principal"))
-            principals = c.Service.Table("Principal").Where(x => x.Get("udise_code") == c.Udise)
+        lock (c.Service.Table(Tables.Principal))
+            principals = c.Service.Table(Tables.Principal).Where(x => x.Get("udise_code") == c.Udise)
                 .OrderByDescending(x => x.Get("academic_year")).ToList();
         return Reply.Ok("Data", new Dictionary<string, object> { ["instDATA"] = new[] { institute }, ["PrincipalData"] = principals });
     }
@@ -102,8 +102,7 @@ public static partial class Endpoints
     {
         if (c.Service.School(c.Udise) == null)
             return Reply.Status(404, "School is not registered", "विद्यालय पंजीकृत नहीं है");
-        var row = new Row(PrincipalFields.ToDictionary(f => f, f => c[f]));
-        c.Service.Upsert("Principal", row, "udise_code", "academic_year");
+        c.Save(Tables.Principal, new Row(PrincipalFields.ToDictionary(f => f, f => c[f])));
         return Reply.Saved();
     }
 

@@ -52,7 +52,7 @@ namespace SchoolSafety.Tests
             var school = s.Server.School(NewSchool);
             Assert.Equal(Crypto.Sha256("Dharam123"), school["password"]);
             Assert.Equal(("4", "0404", "32.2"), (school["dist_cd"], school["blk_cd"], school["latitude"]));
-            Assert.Contains(s.Server.Table("Principal"), p => p["udise_code"] == NewSchool && p["principal_name"] == "Ravi Kumar" && p["sex"] == "M");
+            Assert.Contains(s.Server.Table(Tables.Principal), p => p["udise_code"] == NewSchool && p["principal_name"] == "Ravi Kumar" && p["sex"] == "M");
             Assert.Equal(NewSchool, Preferences.Get("udise", ""));
         }
 
@@ -92,7 +92,7 @@ namespace SchoolSafety.Tests
         public void LoginSendsASchoolWithoutPrincipalToThePrincipalPage()
         {
             using var s = new Session().Registered().Start();
-            s.Server.Table("Principal").Clear();
+            s.Server.Table(Tables.Principal).Clear();
             LogIn(s);
             Assert.IsType<PrinciplePage>(s.Root);
         }

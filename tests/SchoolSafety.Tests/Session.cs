@@ -52,8 +52,9 @@ namespace SchoolSafety.Tests
                 ["institution_funded_by"] = "1", ["email_id"] = "gsss.mashobra@example.org", ["logitude"] = "77.2", ["latitude"] = "31.1",
                 ["officeid_genpmis"] = "", ["passwrdupdated"] = "", ["PasswordChange"] = "Y", ["password"] = Crypto.Sha256(Password)
             });
-            Server.Table("Principal").Add(new Row
+            Server.Table(Tables.Principal).Add(new Row
             {
+                ["udise"] = Udise, ["ay"] = "2026",
                 ["udise_code"] = Udise, ["academic_year"] = "2026", ["principal_name"] = "Asha Verma", ["principal_email"] = "asha@example.org",
                 ["mobile_no"] = "9816000001", ["std_code"] = "0177", ["telephone_no"] = "2740001", ["sex"] = "F"
             });
@@ -154,6 +155,72 @@ namespace SchoolSafety.Tests
             int index = picker.Items.IndexOf(item);
             Assert.True(index >= 0, item + " is not in " + name + ": " + string.Join(", ", picker.Items));
             Do(() => picker.SelectedIndex = index);
+        }
+
+        /// <summary>
+        /// Taps row index of a list.
+        /// </summary>
+        public void TapRow(string list, int index)
+        {
+            var view = Find<ListView>(list);
+            Do(() => view.NotifyRowTapped(index, null));
+        }
+
+        /// <summary>
+        /// The items a list shows.
+        /// </summary>
+        public List<T> Rows<T>(string list) => Find<ListView>(list).ItemsSource?.Cast<T>().ToList() ?? new List<T>();
+
+        /// <summary>
+        /// Ticks or clears a check box, or selects a radio button.
+        /// </summary>
+        public void Check(string name, bool on = true)
+        {
+            var element = Find<Element>(name);
+            Do(() =>
+            {
+                if (element is CheckBox box)
+                    box.IsChecked = on;
+                else
+                    ((RadioButton)element).IsChecked = on;
+            });
+        }
+
+        public void SetDate(string name, DateTime date)
+        {
+            var picker = Find<DatePicker>(name);
+            Do(() => picker.Date = date);
+        }
+
+        /// <summary>
+        /// Puts the focus on a field, as a touch on it does.
+        /// </summary>
+        public void Focus(string name)
+        {
+            var view = Find<VisualElement>(name);
+            Do(() => view.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true));
+        }
+
+        /// <summary>
+        /// A photo (a small PNG) that the device's picker gives from now on.
+        /// </summary>
+        public string Photo()
+        {
+            string path = Path.Combine(Folder, "photo.png");
+            File.WriteAllBytes(path, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg=="));
+            Environment.SetEnvironmentVariable("ESSENTIALS_PICK_PHOTO", path);
+            return path;
+        }
+
+        /// <summary>
+        /// A small PDF that the device's file picker gives from now on.
+        /// </summary>
+        public string Pdf()
+        {
+            string path = Path.Combine(Folder, "document.pdf");
+            File.WriteAllText(path, "%PDF-1.4\n1 0 obj <</Type /Catalog>> endobj\ntrailer <</Root 1 0 R>>\n%%EOF\n");
+            Environment.SetEnvironmentVariable("ESSENTIALS_PICK_FILE", path);
+            return path;
         }
 
         public void Toolbar(string name) => Do(() => ((IMenuItemController)Screen.ToolbarItems.Concat(Root.ToolbarItems).First(x => x.StyleId == name)).Activate());
