@@ -53,6 +53,12 @@ public static partial class Endpoints
     }
 
     /// <summary>
+    /// The share of the plan's forms that the school has filled for the year, in whole percent.
+    /// </summary>
+    public static int Progress(this WebService service, string udise, string year) =>
+        (int)Math.Round(100.0 * Tables.Forms.Count(form => service.Of(form, udise, year).Count > 0) / Tables.Forms.Length);
+
+    /// <summary>
     /// The English and Hindi names of an entry of a master list of masters.json.
     /// </summary>
     public static (string Name, string NameHi) Named(this WebService service, string master, string idField, string id, string name = "NM")
