@@ -106,11 +106,9 @@ namespace SchoolSafety
         private async void frame7_Tapped(object sender, EventArgs e)
         {
             Loading_activity.IsVisible = true;
-            // This tile loads entry 6 of List_Dashboard_count, the same entry frame6 uses, so both
-            // tiles open the same list with the same title.
-            if (await new HitService().SSMIS_Dashboard_Lists("2", ListDistrict.ElementAt(Picker_District.SelectedIndex).dist_code, ListBlockMasters.ElementAt(Picker_Block.SelectedIndex).block_cd, AcYear, List_Dashboard_count.ElementAt(6).id) == 200)
+            if (await new HitService().SSMIS_Dashboard_Lists("2", ListDistrict.ElementAt(Picker_District.SelectedIndex).dist_code, ListBlockMasters.ElementAt(Picker_Block.SelectedIndex).block_cd, AcYear, List_Dashboard_count.ElementAt(7).id) == 200)
             {
-                await base.Navigation.PushAsync(new Dashboard_ListPage((Preferences.Get("LanguageCode", "en") == "en") ? List_Dashboard_count.ElementAt(6).displayName : List_Dashboard_count.ElementAt(6).displayName_hi, Dis_code, Block_Code));
+                await base.Navigation.PushAsync(new Dashboard_ListPage((Preferences.Get("LanguageCode", "en") == "en") ? List_Dashboard_count.ElementAt(7).displayName : List_Dashboard_count.ElementAt(7).displayName_hi, Dis_code, Block_Code));
             }
             Loading_activity.IsVisible = false;
         }
@@ -118,11 +116,9 @@ namespace SchoolSafety
         private async void frame8_Tapped(object sender, EventArgs e)
         {
             Loading_activity.IsVisible = true;
-            // Tile frame8 reads entry 7, so List_Dashboard_count needs at least eight entries
-            // before this tile is tapped.
-            if (await new HitService().SSMIS_Dashboard_Lists("2", ListDistrict.ElementAt(Picker_District.SelectedIndex).dist_code, ListBlockMasters.ElementAt(Picker_Block.SelectedIndex).block_cd, AcYear, List_Dashboard_count.ElementAt(7).id) == 200)
+            if (await new HitService().SSMIS_Dashboard_Lists("2", ListDistrict.ElementAt(Picker_District.SelectedIndex).dist_code, ListBlockMasters.ElementAt(Picker_Block.SelectedIndex).block_cd, AcYear, List_Dashboard_count.ElementAt(8).id) == 200)
             {
-                await base.Navigation.PushAsync(new Dashboard_ListPage((Preferences.Get("LanguageCode", "en") == "en") ? List_Dashboard_count.ElementAt(7).displayName : List_Dashboard_count.ElementAt(7).displayName_hi, Dis_code, Block_Code));
+                await base.Navigation.PushAsync(new Dashboard_ListPage((Preferences.Get("LanguageCode", "en") == "en") ? List_Dashboard_count.ElementAt(8).displayName : List_Dashboard_count.ElementAt(8).displayName_hi, Dis_code, Block_Code));
             }
             Loading_activity.IsVisible = false;
         }

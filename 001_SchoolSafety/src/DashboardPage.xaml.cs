@@ -38,10 +38,7 @@ namespace SchoolSafety
                 {
                     await HitService.GetAcademicYear();
                 }
-                // This fetch runs only when App.ListDistrictMasters already holds items. When that
-                // list is empty, no fetch happens, and the district picker shows no entries, not
-                // even "All".
-                if (App.ListDistrictMasters.Any())
+                if (!App.ListDistrictMasters.Any())
                 {
                     await HitService.GetDistrictMaster();
                 }
