@@ -33,8 +33,8 @@ namespace SchoolSafety.Droid
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(phone, Page.ActionSheetSignalName, phone.OnActionSheet);
             phone.Run(() =>
             {
-                typeof(App).TypeInitializer.Invoke(null, null);
-                typeof(HitService).TypeInitializer?.Invoke(null, null);
+                Reinitialize(typeof(App));
+                Reinitialize(typeof(HitService));
                 App.Method_Name = serviceUrl.TrimEnd('/');
                 phone.App = new App();
                 phone.App.DescendantAdded += (sender, e) => Enable(e.Element);
@@ -46,6 +46,21 @@ namespace SchoolSafety.Droid
                 Enable(phone.App.MainPage);
             });
             return phone;
+        }
+
+        /// <summary>
+        /// Gives a type's static fields their first values again. Invoking a type initializer by
+        /// reflection does nothing once it has run, so its code is called directly.
+        /// </summary>
+        static void Reinitialize(Type type)
+        {
+            if (type.TypeInitializer == null)
+                return;
+            var reset = new System.Reflection.Emit.DynamicMethod("Reinitialize", null, Type.EmptyTypes, type.Module, true);
+            var il = reset.GetILGenerator();
+            il.Emit(System.Reflection.Emit.OpCodes.Call, type.TypeInitializer);
+            il.Emit(System.Reflection.Emit.OpCodes.Ret);
+            ((Action)reset.CreateDelegate(typeof(Action)))();
         }
 
         /// <summary>
