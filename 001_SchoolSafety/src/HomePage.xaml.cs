@@ -21,6 +21,18 @@ namespace SchoolSafety
         {
             InitializeComponent();
             FillLable();
+
+            // Header: the school, its academic year (as its session when known) and the share of
+            // its forms filled, as the server last counted it (the stored count when offline).
+            Lbl_School_Title.Text = App.ListInstituteDetails.FirstOrDefault()?.institution_name;
+            string ay = Preferences.Get("ay", DateTime.Now.AddMonths(-3).Year.ToString());
+            Lbl_Academicyear.Text = new AcademicYearDatabase().GetAcademicYear("select * from AcademicYear where Academicyear = ?", ay).FirstOrDefault()?.Academicyearsession ?? ay;
+            Device.BeginInvokeOnMainThread(async () =>
+            {
+                if (Connectivity.NetworkAccess == NetworkAccess.Internet)
+                    await HitService.Progress_bar_percentage();
+                Lbl_percentage.Text = new Progress_Value_Database().GetProgress_Value("select * from Progress_Value", new string[0]).Select(x => x.Msg + "%").FirstOrDefault();
+            });
         }
 
         /// <summary>
