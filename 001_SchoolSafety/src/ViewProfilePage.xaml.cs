@@ -12,6 +12,10 @@ namespace SchoolSafety
         {
             InitializeComponent();
             InstituteDetailsDatabase insDB = new InstituteDetailsDatabase();
+            // The query joins these lookup tables, which are otherwise made only when their lists
+            // are first downloaded (InstPage).
+            new InstitutionTypeDatabase();
+            new InstitutionFundedByDatabase();
 
             var mydata = insDB.GetInstituteDetails(Query);
 
