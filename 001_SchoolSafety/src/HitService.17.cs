@@ -162,7 +162,7 @@ namespace SchoolSafety
                                                             "&structural_hazard_identified_desc=" + structural_hazard_identified_desc +
                                                             "&buildings_id=" + buildings_id +
                                                             "&ip_address=" + HttpUtility.UrlEncode(AESCryptography.EncryptAES(ipadd)) +
-                                                            string.Format("&mac_address={0}", null),
+                                                            "&mac_address=" + null,
                                                             Encoding.UTF8, "application/x-www-form-urlencoded");
                     var result = await client.PostAsync(client.BaseAddress, content);
                     if (!result.IsSuccessStatusCode)
@@ -268,7 +268,7 @@ namespace SchoolSafety
                                                             "&h_item_desc=" + h_item_desc +
                                                             "&details_h_item=" + details_h_item +
                                                             "&ip_address=" + HttpUtility.UrlEncode(AESCryptography.EncryptAES(ipadd)) +
-                                                            string.Format("&mac_address={0}", null),
+                                                            "&mac_address=" + null,
                                                             Encoding.UTF8, "application/x-www-form-urlencoded");
                     var result = await client.PostAsync(client.BaseAddress, content);
                     if (!result.IsSuccessStatusCode)
