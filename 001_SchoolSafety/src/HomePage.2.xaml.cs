@@ -155,10 +155,11 @@ namespace SchoolSafety
             {
                 //Getting response from hit service and dn load from Api
                 int value = await HitService.Getinstbuilding();
-                // Unlike the infrastructure handler, App.ListBuilding is not re-read after the 200
-                // response. It still holds the rows loaded before the download.
                 if (value == 200) //Success response
                 {
+                    // As in the infrastructure handler, App.ListBuilding is read again so the view
+                    // page shows the rows just downloaded.
+                    App.ListBuilding = buildingDatabase.GetBuilding("select udise_code,academic_yr,buidling_desc,no_of_floors,buildings_id,structural_hazard_identified_desc,Any_structural_hazard_identified,(case ifnull(Any_structural_hazard_identified,'N') when 'Y' then 'Yes' else 'No' END)Any_structural_hazard_identified from Building where academic_yr = ?", new string[] { Preferences.Get("ay", DateTime.Now.AddMonths(-3).Year.ToString()) }).ToList();
                     await Navigation.PushAsync(new ViewBuildingPage());
                 }
                 else if (value == 300) //Failure response
