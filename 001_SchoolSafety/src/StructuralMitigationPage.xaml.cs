@@ -37,13 +37,12 @@ namespace SchoolSafety
       }
       else
       {
-        // The query is repeated after the service call, so it assumes
-        // Getbuilding_description_populate saves the buildings locally. The picker is filled on
-        // the main thread because it is a UI control.
+        // The query is repeated after Getinstbuilding has saved the buildings locally. The picker
+        // is filled on the main thread because it is a UI control.
         Device.BeginInvokeOnMainThread(async () =>
         {
           Loading_activity.IsVisible = true;
-          await HitService.Getbuilding_description_populate("N");
+          await HitService.Getinstbuilding();
 
           App.ListBuilding = buildingDatabase
             .GetBuilding("select * from Building where academic_yr = ?",
