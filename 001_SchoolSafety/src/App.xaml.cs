@@ -73,6 +73,7 @@ namespace SchoolSafety
             if (Preferences.Get("udise", "") != "" && ListLoginData.Any())
             {
                 ListInstituteDetails = new InstituteDetailsDatabase().GetInstituteDetails("select * from InstituteDetails").ToList();
+                ListDistrictMasters = new DistrictMasterDatabase().GetDistrictMaster("select * from DistrictMaster order by dist_name").ToList();
                 MainPage = new NavigationPage(new TabViewPagePage());
             }
             else

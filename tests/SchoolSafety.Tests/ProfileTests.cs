@@ -28,6 +28,39 @@ namespace SchoolSafety.Tests
         }
 
         [Fact]
+        public void EveryTileOfTheHomePageOpensItsPage()
+        {
+            using var s = new Session().LoggedIn();
+            var tiles = new (string Tile, Type Page)[]
+            {
+                ("Lbl_Disaster_Plan", typeof(View_PDF_Page)), ("Lbl_View_Profile", typeof(ViewProfilePage)),
+                ("Lbl_Principal_Details", typeof(ViewPrincipalPage)), ("Lbl_Staff_Details", typeof(StaffDetailsPage)),
+                ("Lbl_Student_Details", typeof(StudentDetailsPage)), ("Lbl_Nearest_Information", typeof(View_Nearest_Information_Page)),
+                ("Lbl_Infrastructure", typeof(InfrastructurePage)), ("Lbl_Building", typeof(BuildingPage)),
+                ("Lbl_Floors", typeof(ViewFloorDetailsPage)), ("Lbl_Equipments", typeof(EquipmentsPage)),
+                ("Lbl_Disaster_Severity", typeof(DisasterSeverityPage)), ("Lbl_S_Mitigation", typeof(StructuralMitigationPage)),
+                ("Lbl_NS_Mitigation", typeof(NonStructuralMitigationPage)), ("Lbl_Trainings", typeof(TrainingPagePage)),
+                ("Lbl_Awareness_Activity", typeof(AwarenessProgramPage)), ("Lbl_Drills", typeof(MockDrillsPage)),
+                ("Lbl_DMC_Members", typeof(DMCMembersPage)), ("Lbl_Mitigation_Team", typeof(MitigationTeamsPage)),
+                ("Lbl_Relief_Shelters", typeof(ReliefSheltersPage)), ("Lbl_IECMaster", typeof(IECMasterPage)),
+                ("Lbl_Emergency_Checklist", typeof(EmergencyChecklistPage)), ("Lbl_ViewPlan", typeof(EvaculationPlanPage)),
+                ("Lbl_Update_Plan", typeof(EvaculationPlanPage))
+            };
+            var navigation = (NavigationPage)s.Phone.App.MainPage;
+            var opened = new System.Collections.Generic.List<Type>();
+            navigation.Pushed += (sender, e) => opened.Add(e.Page.GetType());
+            foreach (var (tile, page) in tiles)
+            {
+                opened.Clear();
+                s.Answer(s.Label("common", "lbl_Yes"), s.Label("common", "lbl_Yes"));
+                s.Tap(tile);
+                Assert.True(opened.Contains(page), tile + " opened " + string.Join(", ", opened));
+                s.Phone.Answers.Clear();
+                s.Do(() => navigation.PopToRootAsync());
+            }
+        }
+
+        [Fact]
         public void TheProfileIsViewedAndEditedThenTheSchoolLogsInAgain()
         {
             using var s = new Session().LoggedIn();

@@ -20,6 +20,9 @@ namespace SchoolSafety.Tests
             s.Start();
             var tabs = Assert.IsType<TabViewPagePage>(s.Root);
             Assert.Collection(tabs.Children, home => Assert.IsType<HomePage>(home), more => Assert.IsType<AboutUsPage>(more));
+            s.Tap("Lbl_View_Profile");
+            s.TapRow("DetailedList", 0);
+            Assert.Equal("Shimla", (s.Find<Picker>("Picker_District").SelectedItem as DistrictMaster)?.dist_name);
         }
     }
 }
