@@ -50,7 +50,7 @@ namespace SchoolSafety
                                                               "&item_id=" + HttpUtility.UrlEncode(AESCryptography.EncryptAES(Details.ElementAt(i).ID)) +
                                                               "&yes_no=" + HttpUtility.UrlEncode(AESCryptography.EncryptAES(Details.ElementAt(i).Extra1)) +
                                                               "&ip_address=" + HttpUtility.UrlEncode(AESCryptography.EncryptAES(ipadd)) +
-                                                             string.Format("&mac_address={0}", (string)null),
+                                                             "&mac_address=" + null,
                                                              Encoding.UTF8, "application/x-www-form-urlencoded");
                         var result = await client.PostAsync(client.BaseAddress, content);
                         // Unlike the building and floor calls, a non-success HTTP status here
