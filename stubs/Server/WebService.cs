@@ -58,11 +58,12 @@ public class WebService
             call.Fields[field.Key] = PlainFields.Contains(field.Key) ? field.Value.ToString() : Crypto.Decrypt(field.Value.ToString());
         string endpoint = path.Split('/').Last();
         var method = typeof(Endpoints).GetMethod(endpoint, BindingFlags.Public | BindingFlags.Static | BindingFlags.IgnoreCase);
+        string master = MasterKey(endpoint) ?? "";
         object reply;
         if (method != null)
             reply = method.Invoke(null, new object[] { call });
-        else if (Masters.ContainsKey(MasterKey(endpoint) ?? ""))
-            reply = Reply.Ok(MasterKey(endpoint), Masters[MasterKey(endpoint)]);
+        else if (Masters.ContainsKey(master))
+            reply = Reply.Ok(master, Masters[master]);
         else
             reply = Reply.Status(404, "Unknown service " + endpoint, "अज्ञात सेवा " + endpoint);
         return Results.Text(JsonSerializer.Serialize(reply), "application/json");

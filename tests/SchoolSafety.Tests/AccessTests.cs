@@ -121,16 +121,21 @@ namespace SchoolSafety.Tests
             Assert.IsType<LoginPage>(s.Screen);
         }
 
+        static void ChangePassword(Session s, string password, string confirm)
+        {
+            s.OpenTab(1);
+            s.Tap("Lbl_Changepassword_Tapped");
+            s.Type("Entry_old_Password", Session.Password);
+            s.Type("Entry_New_Password", password);
+            s.Type("Entry_New_Password_R", confirm);
+            s.Tap("Btn_ChangePassword");
+        }
+
         [Fact]
         public void TheMoreTabChangesThePassword()
         {
             using var s = new Session().LoggedIn();
-            s.OpenTab(1);
-            s.Tap("Lbl_Changepassword_Tapped");
-            s.Type("Entry_old_Password", Session.Password);
-            s.Type("Entry_New_Password", "Newpass456");
-            s.Type("Entry_New_Password_R", "Newpass456");
-            s.Tap("Btn_ChangePassword");
+            ChangePassword(s, "Newpass456", "Newpass456");
             Assert.EndsWith("Password changed successfully", s.Alerts.Last());
             Assert.IsType<TabViewPagePage>(s.Root);
             Assert.Equal(Crypto.Sha256("Newpass456"), s.Server.School(Session.Udise)["password"]);
@@ -141,12 +146,7 @@ namespace SchoolSafety.Tests
         public void ANewPasswordThatDiffersFromItsConfirmationIsRefused()
         {
             using var s = new Session().LoggedIn();
-            s.OpenTab(1);
-            s.Tap("Lbl_Changepassword_Tapped");
-            s.Type("Entry_old_Password", Session.Password);
-            s.Type("Entry_New_Password", "Newpass456");
-            s.Type("Entry_New_Password_R", "Newpass457");
-            s.Tap("Btn_ChangePassword");
+            ChangePassword(s, "Newpass456", "Newpass457");
             Assert.EndsWith("New password and confirm passwords should be same !", s.Alerts.Last());
             Assert.IsType<ChangePasswordPage>(s.Screen);
             Assert.Equal(Crypto.Sha256(Session.Password), s.Server.School(Session.Udise)["password"]);
