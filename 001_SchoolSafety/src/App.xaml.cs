@@ -95,13 +95,14 @@ namespace SchoolSafety
         }
 
         /// <summary>
-        /// Stops at the first empty entry: shows its message, focuses it and returns false.
+        /// Stops at the first empty entry on show: shows its message, focuses it and returns false.
+        /// A hidden entry cannot be typed into, so it is passed over.
         /// </summary>
         public static async Task<bool> Validate_Mandatory(List<KeyValuePair<Entry, string>> fields)
         {
             foreach (var field in fields)
             {
-                if (string.IsNullOrEmpty(field.Key.Text))
+                if (field.Key.IsVisible && string.IsNullOrEmpty(field.Key.Text))
                 {
                     await Current.MainPage.DisplayAlert(AppName, field.Value, Btn_OK);
                     field.Key.Focus();

@@ -115,8 +115,17 @@ namespace SchoolSafety
         async void FillLable()
         {
             Loading_activity.IsVisible = true;
-            LanguageMasterDatabase database = new LanguageMasterDatabase();
-            await database.FillLanguageMasterAsync("");
+            // Stored labels are read when some are loaded; a fresh device fetches them first.
+            if (App.ListLanguageMaster.Any())
+            {
+                LanguageMasterDatabase database = new LanguageMasterDatabase();
+                await database.FillLanguageMasterAsync("");
+            }
+            else
+            {
+                HitService hitService = new HitService();
+                await hitService.GetLanguageMaster("");
+            }
             Lbl_PleaseWait.Text = await App.LableTextAsync("common", "Lbl_PleaseWait", "Unknown");
             Lbl_app_nav.Text = await App.LableTextAsync("common", "Lbl_app_nav", "Unknown");
             Lbl_AcademicYear.Text = await App.LableTextAsync("AboutUs", "Picker_academic_year", "Academic Year");

@@ -208,6 +208,11 @@ namespace SchoolSafety
             }
             else if (App.ListInstituteDetails.Any() & !App.ListInstitutePrinciple.Any())
             {
+                // Saved as RegisterInst does, so the principal page's save logs the school in.
+                loginDataDatabase = new LoginDataDatabase();
+                loginDataDatabase.DeleteLoginData();
+                loginDataDatabase.AddLoginData(new LoginData { Udise = udise, password = password });
+                App.ListLoginData = loginDataDatabase.GetLoginData("Select * from LoginData").ToList();
                 Application.Current.MainPage = new NavigationPage(new PrinciplePage());
             }
         }

@@ -34,8 +34,8 @@ namespace SchoolSafety
             InitializeComponent();
             My_PDF = "";
             studentDetailsDatabase = new StudentDetailsDatabase();
-            // The two detail entries are listed even though they start hidden, so they go through
-            // the same mandatory check as the visible counts.
+            // The two detail entries are listed even though they start hidden; the mandatory check
+            // demands them only while their counts show them.
             MandatoryFields = new List<KeyValuePair<Entry, string>>();
             MandatoryFields.Add(new KeyValuePair<Entry, string>(Entry_Male_Students, "Please enter count of male students!"));
             MandatoryFields.Add(new KeyValuePair<Entry, string>(Entry_Female_Students, "Please enter count of female students!"));

@@ -25,12 +25,15 @@ public static partial class Endpoints
     static IEnumerable<Row> WithSchoolName(Call c, string table) =>
         c.Of(table).Select(row => { row["institution_name"] = c.Service.School(c.Udise)?.Get("institution_name") ?? ""; return row; });
 
+    /// <summary>
+    /// A PDF field that was never sent holds "N", the app's "no file".
+    /// </summary>
     public static object InsertInstStudents(Call c)
     {
         var row = new Row(StudentFields.ToDictionary(f => f, f => c[f]))
         {
             ["udise_code"] = c.Udise, ["academic_year"] = c.Year,
-            ["UploadPDF"] = c.File("UploadPDF", c.Of(Tables.Students).FirstOrDefault()?.Get("UploadPDF"))
+            ["UploadPDF"] = c.File("UploadPDF", c.Of(Tables.Students).FirstOrDefault()?.Get("UploadPDF") ?? "N")
         };
         c.Save(Tables.Students, row);
         return Reply.Saved();
@@ -44,7 +47,7 @@ public static partial class Endpoints
         var row = new Row(StaffFields.ToDictionary(f => f, f => c[f]))
         {
             ["udise_code"] = c.Udise, ["academic_yr"] = c.Year,
-            ["UploadPDF"] = c.File("UploadPDF", old?.Get("UploadPDF")), ["UploadPDF_NT"] = c.File("UploadPDF_NT", old?.Get("UploadPDF_NT"))
+            ["UploadPDF"] = c.File("UploadPDF", old?.Get("UploadPDF") ?? "N"), ["UploadPDF_NT"] = c.File("UploadPDF_NT", old?.Get("UploadPDF_NT") ?? "N")
         };
         c.Save(Tables.Staff, row);
         return Reply.Saved();

@@ -95,6 +95,13 @@ namespace SchoolSafety.Tests
             s.Server.Table(Tables.Principal).Clear();
             LogIn(s);
             Assert.IsType<PrinciplePage>(s.Root);
+            s.Type("Entry_principal_name", "Ravi Kumar");
+            s.Pick("Picker_sex", "Male");
+            s.Type("Entry_principal_email", "ravi@example.org");
+            s.Type("Entry_mobile_no", "9816000002");
+            s.Tap("Btn_Update");
+            Assert.IsType<TabViewPagePage>(s.Root);
+            Assert.Equal("Ravi Kumar", App.ListInstitutePrinciple.Single().principal_name);
         }
 
         [Fact]

@@ -36,6 +36,7 @@ namespace SchoolSafety.Tests
         public void TheDashboardCountsTheSchoolsOfTheChosenYearDistrictAndBlockAndListsATilesSchools()
         {
             using var s = TwoSchools();
+            Assert.Equal(s.Label("common", "Lbl_PleaseWait"), s.Find<Label>("Lbl_PleaseWait").Text);
             Assert.Equal(new[] { "All" }.Concat(s.Server.Masters["Districts"].AsArray().Select(x => (string)x["dist_name"])), s.Find<Picker>("Picker_District").Items);
             Assert.Equal("Total Schools: 2", s.Find<Label>("lbl_Total_Schools").Text);
             // Tiles: generated, submitted, approved, returned, not submitted, 100 %, 50-99 %, < 50 %.
@@ -54,6 +55,9 @@ namespace SchoolSafety.Tests
             var school = Assert.Single(s.Rows<Dashboard_List>("DetailedList"));
             Assert.Equal(("Government Senior Secondary School Mashobra", "Shimla", "Mashobra", "Submitted"),
                 (school.institution_name, school.dis_name, school.block_name, school.display_value));
+            s.Do(() => s.Screen.Navigation.PopAsync());
+            s.Toolbar("Btn_Language");
+            Assert.Equal(s.Label("dashboard", "lbl_Filters", hindi: true), s.Find<Label>("lbl_Filters").Text);
         }
 
         [Fact]

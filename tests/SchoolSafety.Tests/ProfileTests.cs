@@ -165,7 +165,7 @@ namespace SchoolSafety.Tests
         }
 
         [Fact]
-        public void AnEmptyCountOfMaleStudentsBecomesZeroOrIsRefusedAtUpdate()
+        public void AnEmptyCountOfMaleStudentsBecomesZeroOrIsRefusedAtUpdateAndAZeroCountNeedsNoDetails()
         {
             using var s = new Session().LoggedIn();
             s.Tap("Lbl_Student_Details");
@@ -176,6 +176,16 @@ namespace SchoolSafety.Tests
             s.Tap("Btn_Update");
             Assert.EndsWith("Please enter count of male students!", s.Alerts.Last());
             Assert.Empty(s.Server.Table(Tables.Students));
+            s.Type("Entry_Male_Students", "120");
+            s.Type("Entry_SpeciallAbled_Students", "3");
+            s.Tap("Btn_Update");
+            Assert.EndsWith("Please provide details of specialy abled students!", s.Alerts.Last());
+            s.Type("Entry_SpeciallAbled_Students", "0");
+            s.Tap("Btn_Update");
+            Assert.Equal("120", s.Server.Table(Tables.Students).Single()["male_students_no"]);
+            s.Tap("Lbl_Student_Details");
+            s.TapRow("DetailedList", 0);
+            Assert.DoesNotContain(s.Label("ViewStudent", "PDFLink"), s.Alerts.Last());
         }
 
         [Fact]
@@ -193,20 +203,25 @@ namespace SchoolSafety.Tests
             s.Tap("Btn_UploadFile");
             s.Type("Entry_Male_NT_Teachers", "3");
             s.Type("Entry_Female_NT_Teachers", "2");
-            s.Type("Entry_SpeciallAbled_NT_Teachers", "1");
-            s.Type("Entry_SpeciallyAbledTeachersDetails_NT_Teachers", "Wheelchair");
-            s.Tap("Btn_UploadFileNT");
             Assert.Equal(("24", "5"), (s.Find<Entry>("Entry_Total_Teachers").Text, s.Find<Entry>("Entry_Total_NT_Teachers").Text));
             s.Tap("Btn_Update");
             Assert.IsType<TabViewPagePage>(s.Root);
             var saved = s.Server.Table(Tables.Staff).Single();
             Assert.Equal(("24", "5", "2026"), (saved["total_teaching_staff_no"], saved["total_non_teaching_staff_no"], saved["academic_yr"]));
             Assert.Contains("/files/", saved["UploadPDF"]);
-            Assert.Contains("/files/", saved["UploadPDF_NT"]);
 
             s.Tap("Lbl_Staff_Details");
             Assert.IsType<ViewStaffPage>(s.Screen);
             Assert.Equal("Hearing aid", s.Rows<StaffDetails>("DetailedList").Single().specially_abled_teaching_st_details);
+            s.Answer(s.Label("ViewStaff", "Edit_Details"));
+            s.TapRow("DetailedList", 0);
+            Assert.DoesNotContain(s.Label("ViewStaff", "NS_PDFLink"), s.Alerts.Last());
+            s.Type("Entry_SpeciallAbled_NT_Teachers", "1");
+            s.Type("Entry_SpeciallyAbledTeachersDetails_NT_Teachers", "Wheelchair");
+            s.Tap("Btn_UploadFileNT");
+            s.Tap("Btn_Update");
+            Assert.Contains("/files/", s.Server.Table(Tables.Staff).Single()["UploadPDF_NT"]);
+            s.Tap("Lbl_Staff_Details");
             s.Answer(s.Label("ViewStaff", "NS_PDFLink"));
             s.TapRow("DetailedList", 0);
             Assert.IsType<View_PDF_Page>(s.Screen);
