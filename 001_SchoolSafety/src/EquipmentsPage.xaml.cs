@@ -139,8 +139,8 @@ namespace SchoolSafety
                             Rdo_Working_No.IsChecked = true;
                         }
 
-                        // Saved values are "Yes" or "Needs Repair", and only "Yes" contains an
-                        // upper-case "Y".
+                        // Saved values are "Yes" or "No", and only "Yes" contains an upper-case
+                        // "Y".
                         if (BuildingFloor_Details.FirstOrDefault().need_repair.Contains("Y"))
                         {
                             Rdo_Repair_Yes.IsChecked = true;
@@ -378,7 +378,7 @@ namespace SchoolSafety
             // descriptive strings. The prefill code depends on these exact strings.
             if(Rdo_Available_Yes.IsChecked) { dM_EquipmentsDetails.available = "Y"; } else { dM_EquipmentsDetails.available = "N"; }
             if (Rdo_Working_Yes.IsChecked) { dM_EquipmentsDetails.whether_working = "Yes"; } else { dM_EquipmentsDetails.whether_working = "Out of order"; }
-            if (Rdo_Repair_Yes.IsChecked) { dM_EquipmentsDetails.need_repair = "Yes"; } else { dM_EquipmentsDetails.need_repair = "Needs Repair"; }
+            if (Rdo_Repair_Yes.IsChecked) { dM_EquipmentsDetails.need_repair = "Yes"; } else { dM_EquipmentsDetails.need_repair = "No"; }
             // Quantity stays unset when the kit is not available.
             if (Rdo_Available_Yes.IsChecked && !string.IsNullOrEmpty(Entry_Quantity.Text)) dM_EquipmentsDetails.quantity = Entry_Quantity.Text;
             dM_EquipmentsDetails.location_on_floor = Entry_location.Text;
@@ -430,7 +430,7 @@ namespace SchoolSafety
             if (Rdo_Available_No.IsChecked)
             {
                 // Choosing No hides quantity, working and repair, and forces working to No. The
-                // saved record then reads "Out of order" and "Needs Repair".
+                // saved record then reads "Out of order" and "No".
                 Entry_Quantity.Text = null;
                 Lbl_Entry_Quantity.IsVisible = false;
                 Entry_Quantity.IsVisible = false;

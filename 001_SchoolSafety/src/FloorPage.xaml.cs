@@ -460,13 +460,8 @@ namespace SchoolSafety
             {
                 FloorDatabase floorDatabase = new FloorDatabase();
 
-                // FLOOR_ID is filled only on the first pick when the page opens without one. After
-                // that it keeps its value, so choosing a different floor still loads the stored
-                // record of the first floor.
-                if (String.IsNullOrEmpty(FLOOR_ID))
-                {
-                    FLOOR_ID = ListFloor.ElementAt(Picker_Floor.SelectedIndex).floor_id;
-                }
+                // FLOOR_ID follows every pick, so the stored record of the floor chosen is loaded.
+                FLOOR_ID = ListFloor.ElementAt(Picker_Floor.SelectedIndex).floor_id;
                 // When BUILDING_ID or FLOOR_ID is null, the query is sent an empty string, so it
                 // matches no row and the fields below are cleared.
                 var data = floorDatabase.GetFloor("Select * from Floor where buiding_id = ? and floor_id = ?",BUILDING_ID??"",FLOOR_ID??"");

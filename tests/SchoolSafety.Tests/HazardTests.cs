@@ -127,6 +127,16 @@ namespace SchoolSafety.Tests
             Assert.Equal(("Ground Floor", "6", "Staircase,Kitchen", "Narrow stairs"), (floor.floor_desc, floor.no_of_rooms, floor.Area_desc, floor.details_disaster_prione_area));
             Assert.Equal(("1,3", "Yes"), (floor.dp_area_id, floor.whether_any_disaster_prone_area_located));
             Assert.Equal(("Almirah", "1"), (floor.details_h_item, floor.no_h_item));
+
+            s.Tap("Btn_AddNew");
+            s.Pick("Picker_Floor", "Ground Floor");
+            Assert.Equal("6", s.Find<Entry>("Entry_rooms").Text);
+            s.Pick("Picker_Floor", "Floor 2");
+            Assert.True(string.IsNullOrEmpty(s.Find<Entry>("Entry_rooms").Text));
+            s.Type("Entry_rooms", "4");
+            s.Tap("Btn_Update");
+            s.Tap("Lbl_Floors");
+            Assert.Equal(new[] { ("Ground Floor", "6"), ("Floor 2", "4") }, s.Rows<Floor>("DetailedList").Select(x => (x.floor_desc, x.no_of_rooms)));
         }
 
         [Fact]
@@ -156,6 +166,7 @@ namespace SchoolSafety.Tests
             s.Type("Entry_PersonInCharge", "Ravi Sharma");
             s.Check("Rdo_Available_Yes");
             s.Type("Entry_Quantity", "3");
+            s.Check("Rdo_Repair_No");
             s.Type("Entry_location", "Staff room");
             s.Tap("Btn_Update");
             Assert.IsType<HomePage>(s.Screen);
@@ -163,7 +174,7 @@ namespace SchoolSafety.Tests
             s.Tap("Lbl_Equipments");
             var kit = s.Rows<DM_EquipmentsDetails>("DetailedList").Single();
             Assert.Equal(("Main Block", "Ground Floor", "First Aid Kit"), (kit.Extra1, kit.Extra2, kit.Extra3));
-            Assert.Equal(("Ravi Sharma", "Yes", "3", "Yes", "Staff room"), (kit.person_in_charge, kit.available, kit.quantity, kit.whether_working, kit.location_on_floor));
+            Assert.Equal(("Ravi Sharma", "Yes", "3", "Yes", "No", "Staff room"), (kit.person_in_charge, kit.available, kit.quantity, kit.whether_working, kit.need_repair, kit.location_on_floor));
         }
 
         [Fact]
@@ -187,13 +198,13 @@ namespace SchoolSafety.Tests
             s.Pick("picker_Severity", "High");
             s.SetDate("Date_occurance", new DateTime(2023, 7, 11));
             s.Type("Entry_Casualties", "0");
-            s.Type("Entry_Casualties_Description", "Roads");
+            s.Type("Entry_Casualties_Description", "Retaining wall collapsed");
             s.Tap("Btn_Update");
             Assert.IsType<HomePage>(s.Screen);
 
             s.Tap("Lbl_Disaster_Severity");
             var severity = s.Rows<DisasterSeverity>("DetailedList").Single();
-            Assert.Equal(("Flood", "High", "11-07-2023", "Y", "Roads"),
+            Assert.Equal(("Flood", "High", "11-07-2023", "Y", "Retaining wall collapsed"),
                 (severity.disaster_desc, severity.dis_severity_desc, severity.Previous_occurance_dt, severity.Whether_Institute_Affected, severity.Previous_occurance_desciption));
         }
 

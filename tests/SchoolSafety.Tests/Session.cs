@@ -106,14 +106,15 @@ namespace SchoolSafety.Tests
         }
 
         /// <summary>
-        /// Types the text one character at a time, then leaves the field.
+        /// Types the text one character at a time, as far as the field's MaxLength lets a
+        /// keyboard go, then leaves the field.
         /// </summary>
         public void Type(string name, string text)
         {
             var entry = Find<InputView>(name);
             Do(() => entry.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true));
             Do(() => entry.Text = "");
-            for (int i = 1; i <= text.Length; i++)
+            for (int i = 1; i <= Math.Min(text.Length, entry.MaxLength); i++)
                 Do(() => entry.Text = text.Substring(0, i));
             Do(() => entry.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false));
         }
