@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -61,6 +62,7 @@ namespace SchoolSafety {
 			if (!string.IsNullOrEmpty (AW_id)) {
 				Picker_ConductedFor.SelectedIndex = App.ListAwarenessActivityMenu.FindIndex (x => x.ID == MyData.ElementAt (0).conducted_for_id);
 				Entry_TotalParticipants.Text = MyData.ElementAt (0).Strength_of_participants;
+				DatePicker_ProgramDate.Date = DateTime.ParseExact (MyData.ElementAt (0).Awareness_activity_conduction_date, "dd-MM-yyyy", CultureInfo.InvariantCulture);
 			}
 			FillLable ();
 		}

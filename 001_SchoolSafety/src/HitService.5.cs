@@ -70,9 +70,9 @@ namespace SchoolSafety
                                     if (keyvalue.Key.Trim() == "DrillDATA")
                                     {
                                         var school_details = keyvalue.Value;
-                                        MockDrill Ii = new MockDrill();
                                         foreach (JToken JsonDataJToken in school_details)
                                         {
+                                            MockDrill Ii = new MockDrill();
                                             Ii.udise_code = JsonDataJToken["udise_cd"].ToString();
                                             Ii.academic_yr = JsonDataJToken["academic_yr"].ToString();
                                             Ii.drill_id = JsonDataJToken["drill_id"].ToString();
@@ -89,7 +89,7 @@ namespace SchoolSafety
                                             // OtherActivities can carry both codes at once, so
                                             // each code is tested separately by substring. A flag
                                             // is set only when its code is present. An empty value
-                                            // leaves both flags untouched.
+                                            // leaves both flags unset.
                                             if (!String.IsNullOrEmpty(JsonDataJToken["OtherActivities"].ToString()))
                                             {
                                                 if (JsonDataJToken["OtherActivities"].ToString().Contains("FA"))

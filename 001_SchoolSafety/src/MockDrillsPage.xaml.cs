@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -30,9 +31,8 @@ namespace SchoolSafety
                 Entry_Email_ID.Text = listitem.ElementAt(0).email_id;
                 Entry_STD_Code.Text = listitem.ElementAt(0).std_code;
                 Entry_Contact_No.Text = listitem.ElementAt(0).tel_no;
-                // The stored drill_date is parsed with the device's current culture, while submit
-                // writes it as "dd-MM-yyyy".
-                DatePicker_DrillDate.Date = DateTime.Parse(listitem.ElementAt(0).drill_date);
+                // The stored drill_date is read in the "dd-MM-yyyy" form that submit writes.
+                DatePicker_DrillDate.Date = DateTime.ParseExact(listitem.ElementAt(0).drill_date, "dd-MM-yyyy", CultureInfo.InvariantCulture);
                 Entry_TotalStudents.Text = listitem.ElementAt(0).No_of_participating_students;
                 Entry_TotalTeachingStaff.Text = listitem.ElementAt(0).No_of_participating_teachers;
                 Entry_TotalNonTeachingStaff.Text = listitem.ElementAt(0).No_of_participating_no_teaching_staff;

@@ -147,19 +147,16 @@ public static partial class Endpoints
         }).ToList());
     }
 
-    /// <summary>
-    /// One IEC record per school and year.
-    /// </summary>
     public static object InsertIECMaster(Call c)
     {
-        var old = c.Of(Tables.IEC).FirstOrDefault();
+        string id = RecordId(c, "IECId");
         var row = Fields(c, "Remarks");
         row["udise_cd"] = c.Udise;
         row["academic_yr"] = c.Year;
-        row["IECId"] = old?.Get("IECId") ?? RecordId(c, "IECId");
-        row["UploadPDF"] = c.File("UploadPDF", old?.Get("UploadPDF"));
+        row["IECId"] = id;
+        row["UploadPDF"] = c.File("UploadPDF", StoredFile(c, Tables.IEC, "IECId", id, "UploadPDF"));
         row["DocFile"] = row["UploadPDF"] != "" ? "Y" : "N";
-        c.Save(Tables.IEC, row);
+        c.Save(Tables.IEC, row, "IECId");
         return Reply.Saved();
     }
 

@@ -85,6 +85,7 @@ namespace SchoolSafety.Tests
             using var s = Empty("Lbl_Awareness_Activity");
             s.Pick("Picker_ConductedFor", "Parents");
             s.Type("Entry_TotalParticipants", "120");
+            s.SetDate("DatePicker_ProgramDate", new DateTime(2024, 9, 17));
             s.Photo();
             s.Tap("Photo1");
             s.Tap("Photo2");
@@ -98,6 +99,13 @@ namespace SchoolSafety.Tests
             s.Answer(s.Label("common", "Alert_ViewPhoto") + " 2");
             s.TapRow("DetailedList", 0);
             Assert.Equal(activity.UploadFile2, ((UrlWebViewSource)s.Find<WebView>("custom_webbrowser").Source).Url);
+            s.Do(() => s.Screen.Navigation.PopAsync());
+            s.Answer(s.Label("common", "Alert_EditDetails"));
+            s.TapRow("DetailedList", 0);
+            s.Type("Entry_TotalParticipants", "150");
+            s.Tap("Btn_Update");
+            var edited = s.Server.Table(Tables.Awareness).Single();
+            Assert.Equal(("150", "17-09-2024"), (edited["Strength_of_participants"], edited["Awareness_activity_conduction_date"]));
         }
 
         [Fact]
@@ -110,7 +118,7 @@ namespace SchoolSafety.Tests
             Assert.Empty(s.Server.Table(Tables.Awareness));
         }
 
-        static void FillDrill(Session s, int photos)
+        static void FillDrill(Session s, int photos, string activity = "Chk_FirstAid")
         {
             s.Type("Entry_Contact_Person_Name", "Ravi Kumar");
             s.Type("Entry_Email_ID", "ravi@example.org");
@@ -118,7 +126,7 @@ namespace SchoolSafety.Tests
             s.Type("Entry_Contact_No", "2740002");
             s.Type("Entry_TotalStudents", "300");
             s.Type("Entry_StepsTakenBefore", "Bell and evacuation");
-            s.Check("Chk_FirstAid");
+            s.Check(activity);
             s.Photo();
             for (int i = 1; i <= photos; i++)
                 s.Tap("Photo" + i);
@@ -145,6 +153,17 @@ namespace SchoolSafety.Tests
             });
             Assert.Contains("[device] launch tel://01772740002", printed);
             Assert.Contains("[device] launch mailto:ravi@example.org", printed);
+
+            s.Tap("Btn_AddNew");
+            s.SetDate("DatePicker_DrillDate", new DateTime(2024, 11, 7));
+            FillDrill(s, 3, "Chk_Search_Rescue");
+            s.Tap("Lbl_Drills");
+            Assert.Equal(new[] { ("FA", (string)null), (null, "SR") }, s.Rows<MockDrill>("DetailedList").Select(x => (x.is_first_aid, x.is_search_rescue)));
+            s.Answer(s.Label("common", "Alert_EditDetails"));
+            s.TapRow("DetailedList", 1);
+            Assert.Equal(new DateTime(2024, 11, 7), s.Find<DatePicker>("DatePicker_DrillDate").Date);
+            s.Tap("Btn_Update");
+            Assert.Equal("SR", s.Server.Table(Tables.MockDrills).Single(x => x["drill_date"] == "07-11-2024")["OtherActivities"]);
         }
 
         [Fact]
@@ -332,6 +351,13 @@ namespace SchoolSafety.Tests
             s.TapRow("DetailedList", 0);
             Assert.IsType<View_PDF_Page>(s.Screen);
             Assert.StartsWith("%PDF", File.ReadAllText(Preferences.Get("PDFPath", "")));
+            s.Do(() => s.Screen.Navigation.PopAsync());
+            s.Tap("Btn_Add_New");
+            s.Type("Entry_Remarks", "Leaflets on floods");
+            s.Tap("Btn_Upload");
+            s.Tap("Btn_Update");
+            s.Tap("Lbl_IECMaster");
+            Assert.Equal(new[] { "Posters on fire safety", "Leaflets on floods" }, s.Rows<IECMaster>("DetailedList").Select(x => x.Remarks));
         }
 
         [Fact]
