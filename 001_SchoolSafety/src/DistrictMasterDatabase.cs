@@ -45,11 +45,5 @@ namespace SchoolSafety
             conn.Query<DistrictMaster>("delete from DistrictMaster");
             return "success";
         }
-
-        public string CustomDistrictMaster(string Querryhere, params string[] array)
-        {
-            conn.Query<DistrictMaster>(Querryhere, array);
-            return "success";
-        }
     }
 }

@@ -89,11 +89,5 @@ namespace SchoolSafety
             conn.Query<InstituteDetails>("delete from InstituteDetails");
             return "success";
         }
-
-        public string CustomInstituteDetails(string Querryhere, params string[] array)
-        {
-            conn.Query<InstituteDetails>(Querryhere, array);
-            return "success";
-        }
     }
 }

@@ -70,11 +70,5 @@ namespace SchoolSafety
             conn.Query<InstitutePrinciple>("delete from InstitutePrinciple");
             return "success";
         }
-
-        public string CustomInstitutePrinciple(string Querryhere, params string[] array)
-        {
-            conn.Query<InstitutePrinciple>(Querryhere, array);
-            return "success";
-        }
     }
 }

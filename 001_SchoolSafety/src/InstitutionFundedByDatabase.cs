@@ -45,11 +45,5 @@ namespace SchoolSafety
             conn.Query<InstitutionFundedBy>("delete from InstitutionFundedBy");
             return "success";
         }
-
-        public string CustomInstitutionFundedBy(string Querryhere, params string[] array)
-        {
-            conn.Query<InstitutionFundedBy>(Querryhere, array);
-            return "success";
-        }
     }
 }

@@ -45,11 +45,5 @@ namespace SchoolSafety
             conn.Query<InstitutionType>("delete from InstitutionType");
             return "success";
         }
-
-        public string CustomInstitutionType(string Querryhere, params string[] array)
-        {
-            conn.Query<InstitutionType>(Querryhere, array);
-            return "success";
-        }
     }
 }

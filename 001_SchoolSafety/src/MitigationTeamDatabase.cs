@@ -74,11 +74,5 @@ namespace SchoolSafety
             conn.Query<MitigationTeam>("delete from MitigationTeam");
             return "success";
         }
-
-        public string CustomMitigationTeam(string Querryhere, params string[] array)
-        {
-            conn.Query<MitigationTeam>(Querryhere, array);
-            return "success";
-        }
     }
 }

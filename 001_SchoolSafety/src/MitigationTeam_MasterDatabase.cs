@@ -45,11 +45,5 @@ namespace SchoolSafety
             conn.Query<MitigationTeam_Master>("delete from MitigationTeam_Master");
             return "success";
         }
-
-        public string CustomMitigationTeam_Master(string Querryhere, params string[] array)
-        {
-            conn.Query<MitigationTeam_Master>(Querryhere, array);
-            return "success";
-        }
     }
 }

@@ -101,11 +101,5 @@ namespace SchoolSafety
             conn.Query<MockDrill>("delete from MockDrill");
             return "success";
         }
-
-        public string CustomMockDrill(string Querryhere, params string[] array)
-        {
-            conn.Query<MockDrill>(Querryhere, array);
-            return "success";
-        }
     }
 }

@@ -54,11 +54,5 @@ namespace SchoolSafety
             conn.Query<Non_StructuredMitigation>("delete from Non_StructuredMitigation");
             return "success";
         }
-
-        public string CustomNon_StructuredMitigation(string Querryhere, params string[] array)
-        {
-            conn.Query<Non_StructuredMitigation>(Querryhere, array);
-            return "success";
-        }
     }
 }
