@@ -62,7 +62,6 @@ namespace Xamarin.Essentials
 
     public static class AppInfo
     {
-        public static string PackageName => "com.schoolsafety";
         public static void ShowSettingsUI() => Console.WriteLine("[device] open settings");
     }
 
@@ -71,12 +70,11 @@ namespace Xamarin.Essentials
         public static string CurrentVersion => "1.0";
     }
 
-    public enum GeolocationAccuracy { Default, Lowest, Low, Medium, High, Best }
+    public enum GeolocationAccuracy { Lowest }
 
     public class GeolocationRequest
     {
-        public GeolocationRequest(GeolocationAccuracy accuracy) => DesiredAccuracy = accuracy;
-        public GeolocationAccuracy DesiredAccuracy { get; set; }
+        public GeolocationRequest(GeolocationAccuracy accuracy) { }
     }
 
     public class Location

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace Xamarin.Essentials
 {
-    public enum BrowserLaunchMode { SystemPreferred, External }
+    public enum BrowserLaunchMode { SystemPreferred }
 
     public static class Browser
     {
@@ -55,7 +55,6 @@ namespace Xamarin.Essentials
     {
         public FileResult(string fullPath) => FullPath = fullPath;
         public string FullPath { get; }
-        public string FileName => Path.GetFileName(FullPath);
         public Task<Stream> OpenReadAsync() => Task.FromResult<Stream>(File.OpenRead(FullPath));
     }
 
