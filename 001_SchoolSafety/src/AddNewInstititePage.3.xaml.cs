@@ -442,25 +442,24 @@ namespace SchoolSafety
 
         //============ Selection Change District 
         //============ Action While change the Selected Index
-        private void Picker_District_SelectedIndexChanged(object sender, EventArgs e)
+        private async void Picker_District_SelectedIndexChanged(object sender, EventArgs e)
         {
 
             // ==========================Get Block
             string WebServiceUrl = App.UrlAddress + "/rest/getblocks";
             Uri myurl = new Uri(WebServiceUrl);
 
-            var image = new WebClient();
-            // The download runs synchronously inside the selection handler, so the page waits
-            // until the whole block list has arrived. It repeats on every district change.
-            var json = image.DownloadString(myurl);
-
-            //==================Display Blocks
-            JArray jarrayObj = JArray.Parse(json);
-            // Cleared so that only the blocks of the newly chosen district are listed.
-            Picker_Block.Items.Clear();
-
             try
             {
+                var image = new WebClient();
+                // The download is awaited inside the selection handler, so the page stays
+                // responsive while the block list arrives. It repeats on every district change.
+                var json = await image.DownloadStringTaskAsync(myurl);
+
+                //==================Display Blocks
+                JArray jarrayObj = JArray.Parse(json);
+                // Cleared so that only the blocks of the newly chosen district are listed.
+                Picker_Block.Items.Clear();
                 // Every block record for all districts is fetched, and the filtering happens here
                 // on the device.
                 foreach (JObject item in jarrayObj)
@@ -487,7 +486,7 @@ namespace SchoolSafety
 
 
         //=====Send the registration data to the server
-        void Login()
+        async void Login()
         {
 
             Uri requestUri = new Uri(App.UrlAddress + "rest/signUpData");
@@ -499,9 +498,19 @@ namespace SchoolSafety
 
             HttpContent content = new StringContent(RequestParams().ToString(), Encoding.UTF8, "application/json");
 
-            // Result blocks the caller until the server answers, and the page stays unresponsive
-            // meanwhile.
-            var response = client.PostAsync(requestUri, content).Result;
+            // The request is awaited, so the page stays responsive until the server answers.
+            HttpResponseMessage response;
+            try
+            {
+                response = await client.PostAsync(requestUri, content);
+            }
+            catch (Exception)
+            {
+                Loading_activity.IsVisible = false;
+                Btn_Next.IsEnabled = true;
+                DisplayAlert("Oops...", "Logging Failure,Please Check Network Connection Or Server Error", "Ok");
+                return;
+            }
             if (response.IsSuccessStatusCode)
             {
                 var res = response.Content.ReadAsStringAsync().Result;
@@ -514,12 +523,17 @@ namespace SchoolSafety
                     app_login_principle_store_data(res);
                     app_login_add_new_institute(res);
                     app_login_add_new_register(res);
+                    Loading_activity.IsVisible = false;
+                    await Navigation.PopAsync();
                 }
                 catch (Exception ex)
                 {
                    DisplayAlert("Oops... ", ex.Message, "Ok");
 
                 }
+
+                Loading_activity.IsVisible = false;
+                Btn_Next.IsEnabled = true;
 
 
             }
@@ -556,7 +570,7 @@ namespace SchoolSafety
                     }
 
 
-                    // Register is re-enabled only on this failure path, after the alert has been
+                    // Register is re-enabled on this failure path after the alert has been
                     // queued.
                     Btn_Next.IsEnabled = true;
 
@@ -674,6 +688,7 @@ namespace SchoolSafety
             // The chain stops at the first failing field, so only one alert is shown per call. The
             // fields are tested for an empty string, and the result only becomes true when every
             // branch is passed.
+            isvalid_data = false;
             if (Entry_Udise.Text == "")
             {
                 DisplayAlert("SORRY!!", "Enter Udise Code", "OK");
@@ -795,7 +810,7 @@ namespace SchoolSafety
             string pattern = @"^[a-zA-Z0-9.!#$%&’*+/=?^_`{|}~-]+@[a-zA-Z0-9-]+(?:\.[a-zA-Z0-9-]+)*$";
 
 
-            Match m = Regex.Match(txtEmail, pattern, RegexOptions.IgnoreCase);
+            Match m = Regex.Match(txtEmail ?? "", pattern, RegexOptions.IgnoreCase);
 
             // A match sets the shared email flag, and the return value is read from that flag.
             if (m.Success)
@@ -806,6 +821,7 @@ namespace SchoolSafety
             }
             else
             {
+                isvalid_email = false;
                 DisplayAlert("SORRY!!", "Enter Valid Email ID", "OK");
 
             }
@@ -888,15 +904,10 @@ namespace SchoolSafety
         bool isValid_std(string txtstd)
         {
 
-            // This is the same pattern as for mobile numbers, so a match needs at least ten
-            // digits.
+            // An STD code is up to four digits, matching the length limit of its field.
             string pattern = @"^"
                             + @"\s*"
-                            + @"(?:\+?(\d{1,3}))?"
-                            + @"[-. (]*(\d{3})[-. )]*"
-                            + @"(\d{3})[-. ]*"
-                            + @"(\d{4})"
-                            + @"(?: *[x/#]{1}(\d+))?"
+                            + @"(\d{1,4})"
                             + @"\s*$";
 
             Match m = Regex.Match(txtstd, pattern, RegexOptions.IgnoreCase);
@@ -1017,10 +1028,11 @@ namespace SchoolSafety
                 // previous one cancelled.
                 _cts = new CancellationTokenSource();
 
-                Login();
-
-                // This runs after Login has returned, because the call above is synchronous.
+                // Register is disabled before the request starts, and Login re-enables it when
+                // the request ends.
                 Btn_Next.IsEnabled = false;
+
+                Login();
 
 
             }
@@ -1074,7 +1086,7 @@ namespace SchoolSafety
         {
             // The confirmation is compared when the field loses focus, and compared again on
             // submit.
-            if (Entry_Confrm_password.Text.Trim().Equals(Entry_password.Text.Trim()))
+            if ((Entry_Confrm_password.Text ?? "").Trim().Equals((Entry_password.Text ?? "").Trim()))
             {
                 isvalid_confirm_Pass = true;
 
