@@ -233,6 +233,12 @@ namespace SchoolSafety
                     instituteDetails.institution_type = App.ListInstitutionType.ElementAt(Picker_institution_type.SelectedIndex).institution_type_id;
                     instituteDetails.institution_funded_by = App.ListInstitutionFundedBy.ElementAt(Picker_institution_funded_by.SelectedIndex).institution_funded_by;
                     instituteDetails.email_id = Entry_email_id.Text;
+                    if (Entry_password.Text != Entry_Confrm_password.Text)
+                    {
+                        Loading_activity.IsVisible = false;
+                        await Application.Current.MainPage.DisplayAlert(App.AppName, await App.LableTextAsync("AddNewInstitite", "V_Entry_Confrm_password_Notmatched", "Password and confirm password not matched!"), App.Btn_OK);
+                        return;
+                    }
                     instituteDetails.passwrd = Entry_password.Text;
                     instituteDetails.Hpasswrd = Models.Sha256Hash.Sha256(Entry_password.Text);
                     instituteDetails.mac_address = null;
