@@ -23,6 +23,14 @@ namespace SchoolSafety {
 
 			App.ListAwarenessActivityMenu = awarenessActivityMenuDatabase.GetAwarenessActivityMenu("select * from AwarenessActivityMenu order by ID").ToList ();
 			var MyData = awarenessActivitiesDatabase.GetAwarenessActivities ("Select * from AwarenessActivities where awareness_id = ?", AW_id).ToList ();
+			// The stored photo names are shown and both extensions marked as png, whichever
+			// branch below binds the menu.
+			Lbl_PDF_Uploeaded1.Text = MyData.FirstOrDefault ()?.UploadFile1;
+			Extension1 = "png";
+			Lbl_PDF_Uploeaded2.Text = MyData.FirstOrDefault ()?.UploadFile2;
+			Extension2 = "png";
+			ImportImg1 = Lbl_PDF_Uploeaded1.Text;
+			ImportImg2 = Lbl_PDF_Uploeaded2.Text;
 			// With no stored menu, the list is fetched from the server and bound later on the main
 			// thread; the block at line 54 still runs at once against the empty list, so its
 			// selection is set again inside the callback.
@@ -35,15 +43,6 @@ namespace SchoolSafety {
 					} else {
 						Picker_ConductedFor.ItemDisplayBinding = new Binding ("NM_hi");
 					}
-					// Only the server-fetch branch shows the stored photo names and marks both
-					// extensions as png; with a stored menu these stay unset until a photo is
-					// chosen.
-					Lbl_PDF_Uploeaded1.Text = MyData.FirstOrDefault ()?.UploadFile1;
-					Extension1 = "png";
-					Lbl_PDF_Uploeaded2.Text = MyData.FirstOrDefault ()?.UploadFile2;
-					Extension2 = "png";
-					ImportImg1 = Lbl_PDF_Uploeaded1.Text;
-					ImportImg2 = Lbl_PDF_Uploeaded2.Text;
 					if (!string.IsNullOrEmpty (AW_id)) {
 						// ElementAt(0) needs a stored row for this awareness id whenever the id is
 						// not empty, or it throws.
