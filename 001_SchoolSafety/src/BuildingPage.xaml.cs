@@ -64,11 +64,10 @@ namespace SchoolSafety
 
                         if (App.ListInfrastructure.Any())
                         {
-                            // Shows the counter while the registered building total is at least
-                            // the number of buildings already listed; with 3 registered and 3
-                            // listed the label reads "Update building 4 of 3" and Save stays
-                            // visible. Only once the list exceeds the total is Save hidden.
-                            if (int.Parse(App.ListInfrastructure.ElementAt(0).No_of_buildings) >= App.ListBuilding.Count())
+                            // Shows the counter while the registered building total exceeds
+                            // the number of buildings already listed. Once the list reaches
+                            // the total, Save is hidden.
+                            if (int.Parse(App.ListInfrastructure.ElementAt(0).No_of_buildings) > App.ListBuilding.Count())
                             {
                                 Lbl_countofbuilding.Text = string.Format("Update building {0} of {1}", App.ListBuilding.Count() + 1, App.ListInfrastructure.ElementAt(0).No_of_buildings);
                                 Btn_Update.IsVisible = true;
