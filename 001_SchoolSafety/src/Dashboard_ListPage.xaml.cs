@@ -98,8 +98,8 @@ namespace SchoolSafety
                         Picker_Block.SelectedIndex = ListBlockMasters.FindIndex(x => x.block_cd == Block_No);
                         if (Picker_Block.SelectedIndex == -1)
                         {
-                            await System.Threading.Tasks.Task.Delay(80);
                             Picker_Block.SelectedIndex = 0;
+                            await System.Threading.Tasks.Task.Delay(80);
                             await System.Threading.Tasks.Task.Delay(80);
                         }
                     }
@@ -265,6 +265,8 @@ namespace SchoolSafety
                 catch (Exception exj)
                 {
                     var msg = exj.Message;
+                    Loading_activity.IsVisible = false;
+                    await DisplayAlert(App.AppName, msg, App.Btn_OK);
                 }
             }
 
