@@ -25,6 +25,7 @@ namespace SchoolSafety
         {
             instituteDetailsDatabase = new InstituteDetailsDatabase();
             institutePrincipleDatabase = new InstitutePrincipleDatabase();
+            bool authenticated = false;
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
                 int status = 0;
@@ -59,6 +60,7 @@ namespace SchoolSafety
                             if (parsed["Result"][0]["Status_Code"].ToString() == "200")
                             {
                                 parsed = JObject.Parse(parsed["Data"].ToString());
+                                authenticated = true;
                                 instituteDetailsDatabase.DeleteInstituteDetails();
                                 institutePrincipleDatabase.DeleteInstitutePrinciple();
                                 foreach (KeyValuePair<string, JToken> pair in parsed)
@@ -173,6 +175,11 @@ namespace SchoolSafety
             else
             {
                 await Application.Current.MainPage.DisplayAlert(App.AppName, await App.LableTextAsync("common", "no_internet_msg", "Unknown"), App.Btn_OK);
+            }
+
+            if (!authenticated)
+            {
+                return;
             }
 
             App.ListInstituteDetails = instituteDetailsDatabase.GetInstituteDetails("Select * from InstituteDetails").ToList();
