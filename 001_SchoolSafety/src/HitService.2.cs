@@ -70,12 +70,10 @@ namespace SchoolSafety
                                     {
                                         App.requiredUpdatesList = requiredUpdateDatabase.GetRequiredUpdate("Select * from RequiredUpdate").ToList();
 
-                                        // Both versions are parsed with Double.Parse under the
-                                        // current culture, so a value like "1.10" compares as 1.1
-                                        // and is lower than "1.9"; a multi-dot version such as
-                                        // "1.2.3" throws and lands in the outer catch, which skips
-                                        // the whole refresh of the update list.
-                                        if (Double.Parse(jsonObject["ApplicationRelatedDetails"]["App_Version"][0]["Version"].ToString()) > Double.Parse(VersionTracking.CurrentVersion.ToString()))
+                                        // Both versions are compared component by component as
+                                        // System.Version values, so "1.10" ranks above "1.9" and a
+                                        // multi-dot version such as "1.2.3" is accepted.
+                                        if (ParseAppVersion(jsonObject["ApplicationRelatedDetails"]["App_Version"][0]["Version"].ToString()) > ParseAppVersion(VersionTracking.CurrentVersion.ToString()))
                                         {
                                             // When IsForceUpdate is "Y" no alert is shown here and
                                             // the flow goes on to the update list; only a
@@ -155,12 +153,9 @@ namespace SchoolSafety
                                                     if (App.requiredUpdatesList.FindAll(x => x.MasterName == requiredUpdate.MasterName).ElementAt(0).LastUpdDtTm != requiredUpdate.LastUpdDtTm)
                                                     {
                                                         // On change the timestamp is re-read from the
-                                                        // "LastUpdDtTm" key rather than "Last_Updated"; if
-                                                        // that key is absent, indexing gives null and
-                                                        // ToString throws, sending this item to the catch,
-                                                        // which inserts a second row for the same
-                                                        // MasterName.
-                                                        requiredUpdate.LastUpdDtTm = item["LastUpdDtTm"].ToString();
+                                                        // "Last_Updated" key and stored on the existing
+                                                        // row for this MasterName.
+                                                        requiredUpdate.LastUpdDtTm = item["Last_Updated"].ToString();
                                                         if (requiredUpdate.LastUpdDtTm.Contains("1900"))
                                                         {
                                                             requiredUpdate.UpdateY_N = "N";
@@ -230,6 +225,12 @@ namespace SchoolSafety
             // Runs after offline starts, HTTP errors, non-200 replies and swallowed exceptions
             // alike, so the list is always rebuilt from the local table in those cases.
             App.requiredUpdatesList = requiredUpdateDatabase.FillRequiredUpdate().ToList();
+        }
+
+        private static Version ParseAppVersion(string value)
+        {
+            value = value.Trim();
+            return Version.Parse(value.Contains(".") ? value : value + ".0");
         }
 
 
