@@ -29,6 +29,7 @@ namespace SchoolSafety
         /// </summary>
         public static async Task GetInstitutionType()
         {
+            institutionTypeDatabase = new InstitutionTypeDatabase();
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
                 try
