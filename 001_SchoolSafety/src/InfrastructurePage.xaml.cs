@@ -94,14 +94,20 @@ namespace SchoolSafety
         }
         async void Photo1_Clicked(object sender, EventArgs e)
         {
+            var previousText = Lbl_PDF_Uploeaded.Text;
+            var previousImg = ImportImg1;
             Lbl_PDF_Uploeaded.Text = null;
             // The old map is cleared before picking. If the upload is cancelled (null result), the
-            // record has no map, and the saved one is not restored.
+            // previous map is restored.
             ImportImg1 = null;
 
             var str = await App.UploadPhoto(Img_photo1);
             if (str == null)
+            {
+                Lbl_PDF_Uploeaded.Text = previousText;
+                ImportImg1 = previousImg;
                 return;
+            }
 
             // UploadPhoto returns the map data at index 0 and its file extension at index 1.
             ImportImg1 = str[0];
