@@ -288,6 +288,11 @@ namespace SchoolSafety
                     return;
                 }
 
+                if (Picker_District.SelectedIndex == -1 || Picker_Block.SelectedIndex == -1 || Picker_institution_type.SelectedIndex == -1 || Picker_institution_funded_by.SelectedIndex == -1)
+                {
+                    return;
+                }
+
 
                 this.Loading_activity.IsVisible = true;
                 InstituteDetails x = new InstituteDetails();
