@@ -159,8 +159,7 @@ namespace SchoolSafety
         private async void Btn_Update_Clicked(object sender, EventArgs e)
         {
             Loading_activity.IsVisible = true;
-            // Only the four entries in MandatoryFields are checked; the entity picker isn't, and
-            // an unset picker gives index -1 here.
+            // The four entries in MandatoryFields are checked first, then the entity picker.
             if (await App.Validate_Mandatory(MandatoryFields))
             {
                 // A name containing '<' stops the save before anything is built or sent.
@@ -171,6 +170,12 @@ namespace SchoolSafety
                     return;
                 }
 
+                if (SocialServiceDropDown == null || Picker_ChooseEntity.SelectedIndex == -1)
+                {
+                    await DisplayAlert(App.AppName, await App.LableTextAsync("Nearest_Information", "V_Entity", "Please Select Entity"), App.Btn_OK);
+                    Loading_activity.IsVisible = false;
+                    return;
+                }
                 List<SocialServices> SS_ = new List<SocialServices>();
                 SocialServices social_Ser = new SocialServices();
                 // Uses the first institute in the list; an empty list throws here.
