@@ -113,6 +113,12 @@ namespace SchoolSafety
             Non_StructuredMitigation _Non_StructuredMitigation = new Non_StructuredMitigation();
             // SelectedIndex -1 on either picker makes ElementAt throw, so a building and a floor
             // must be selected before Update.
+            if (Picker_Building.SelectedIndex == -1 || Picker_Floor.SelectedIndex == -1 || ListFloor == null)
+            {
+                Loading_activity.IsVisible = false;
+                await Application.Current.MainPage.DisplayAlert(App.AppName, "Please select building and floor", App.Btn_OK);
+                return;
+            }
             _Non_StructuredMitigation.building_id = ListBuildingDesc.ElementAt(Picker_Building.SelectedIndex).buiding_id;
             _Non_StructuredMitigation.floor_id = ListFloor.ElementAt(Picker_Floor.SelectedIndex).floor_id;
             if (Rdo_ActionTaken_Yes.IsChecked)
@@ -333,6 +339,7 @@ namespace SchoolSafety
                         H_IDS = null;
                         Editor_Hazardousitems.Text = null;
                         Entry_Description.Text = null;
+                        ImportImg1 = null;
                         Lbl_PDF_Uploeaded1.Text = null;
                     }
                 }
