@@ -135,8 +135,12 @@ namespace SchoolSafety
                     Entry_Address.Text = null;
                     return;
                 }
-                // The distance is left out of this check since it must already pass
-                // ValidateDecimal on unfocus.
+                if (!await App.ValidateDecimal(Entry_Distance.Text, "distance from school"))
+                {
+                    Entry_Distance.Text = null;
+                    return;
+                }
+                // The distance is left out of this check since it has passed ValidateDecimal above.
                 if ((Entry_name.Text ?? "").Contains("<") || (Entry_Address.Text ?? "").Contains("<") || (Entry_Occupancy.Text ?? "").Contains("<"))
                 {
                     await Application.Current.MainPage.DisplayAlert(App.AppName, "'<' is not allowded!", App.Btn_OK);
