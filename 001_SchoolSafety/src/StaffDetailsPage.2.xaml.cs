@@ -11,14 +11,15 @@ namespace SchoolSafety
         #region Events
 
         /// <summary>
-        /// Setting an empty count to "0" returns before validation and before SumAllTeaching, so
-        /// the total is not recomputed on this path.
+        /// Setting an empty count to "0" recomputes the total with SumAllTeaching and returns
+        /// before validation.
         /// </summary>
         private async void Entry_Female_Teachers_Unfocused(object sender, FocusEventArgs e)
         {
             if (string.IsNullOrEmpty(Entry_Female_Teachers.Text))
             {
                 Entry_Female_Teachers.Text = "0";
+                SumAllTeaching();
                 return;
             }
             var result = await App.ValidateNumaric(Entry_Female_Teachers.Text, "Female teachers count");
@@ -30,6 +31,7 @@ namespace SchoolSafety
             if (string.IsNullOrEmpty(Entry_ThirdGender_Teachers.Text))
             {
                 Entry_ThirdGender_Teachers.Text = "0";
+                SumAllTeaching();
                 return;
             }
             var result = await App.ValidateNumaric(Entry_ThirdGender_Teachers.Text, "Third Gender teachers count");
@@ -154,6 +156,7 @@ namespace SchoolSafety
             if (string.IsNullOrEmpty(Entry_Male_NT_Teachers.Text))
             {
                 Entry_Male_NT_Teachers.Text = "0";
+                SumAllNonTeaching();
                 return;
             }
             var result = await App.ValidateNumaric(Entry_Male_NT_Teachers.Text, "Male Non-Teaching teachers count");
@@ -165,6 +168,7 @@ namespace SchoolSafety
             if (string.IsNullOrEmpty(Entry_Female_NT_Teachers.Text))
             {
                 Entry_Female_NT_Teachers.Text = "0";
+                SumAllNonTeaching();
                 return;
             }
             var result = await App.ValidateNumaric(Entry_Female_NT_Teachers.Text, "Female Non-Teaching teachers count");
@@ -176,6 +180,7 @@ namespace SchoolSafety
             if (string.IsNullOrEmpty(Entry_ThirdGender_NT_Teachers.Text))
             {
                 Entry_ThirdGender_NT_Teachers.Text = "0";
+                SumAllNonTeaching();
                 return;
             }
             var result = await App.ValidateNumaric(Entry_ThirdGender_NT_Teachers.Text, "Third Gender Non-Teaching teachers count");
@@ -372,15 +377,15 @@ namespace SchoolSafety
         #region Functions
 
         /// <summary>
-        /// int.Parse throws on text that is not a plain integer, so this must run only after the
-        /// count has passed validation. Empty fields count as 0. For example, 4 male, 6 female and
+        /// Text that is not a plain integer counts as 0, so it does not throw. Empty fields count
+        /// as 0. For example, 4 male, 6 female and
         /// 1 third gender give a total of 11.
         /// </summary>
         void SumAllTeaching()
         {
-            int male = string.IsNullOrEmpty(Entry_Male_Teachers.Text) ? 0 : int.Parse(Entry_Male_Teachers.Text);
-            int female = string.IsNullOrEmpty(Entry_Female_Teachers.Text) ? 0 : int.Parse(Entry_Female_Teachers.Text);
-            int third = string.IsNullOrEmpty(Entry_ThirdGender_Teachers.Text) ? 0 : int.Parse(Entry_ThirdGender_Teachers.Text);
+            int male = int.TryParse(Entry_Male_Teachers.Text, out var maleValue) ? maleValue : 0;
+            int female = int.TryParse(Entry_Female_Teachers.Text, out var femaleValue) ? femaleValue : 0;
+            int third = int.TryParse(Entry_ThirdGender_Teachers.Text, out var thirdValue) ? thirdValue : 0;
 
             Entry_Total_Teachers.Text = (male + female + third).ToString();
         }
@@ -390,9 +395,9 @@ namespace SchoolSafety
         /// </summary>
         void SumAllNonTeaching()
         {
-            int male = string.IsNullOrEmpty(Entry_Male_NT_Teachers.Text) ? 0 : int.Parse(Entry_Male_NT_Teachers.Text);
-            int female = string.IsNullOrEmpty(Entry_Female_NT_Teachers.Text) ? 0 : int.Parse(Entry_Female_NT_Teachers.Text);
-            int third = string.IsNullOrEmpty(Entry_ThirdGender_NT_Teachers.Text) ? 0 : int.Parse(Entry_ThirdGender_NT_Teachers.Text);
+            int male = int.TryParse(Entry_Male_NT_Teachers.Text, out var maleValue) ? maleValue : 0;
+            int female = int.TryParse(Entry_Female_NT_Teachers.Text, out var femaleValue) ? femaleValue : 0;
+            int third = int.TryParse(Entry_ThirdGender_NT_Teachers.Text, out var thirdValue) ? thirdValue : 0;
 
             Entry_Total_NT_Teachers.Text = (male + female + third).ToString();
         }
