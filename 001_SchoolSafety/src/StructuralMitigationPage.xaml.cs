@@ -225,14 +225,14 @@ namespace SchoolSafety
           // Only the first saved row for the building is used.
           if (_structuredMitigationFilter.Any())
           {
-            Chk_1.IsChecked = _structuredMitigationFilter.ElementAt(0).whether_declared_unsafe == "Yes" ? true : false;
-            Chk_2.IsChecked = _structuredMitigationFilter.ElementAt(0).whether_resolution_sent_to_sdm == "Yes" ? true : false;
-            Chk_3.IsChecked = _structuredMitigationFilter.ElementAt(0).whether_joint_inspection_held_for_declaring_building_unsafe == "Yes" ? true : false;
-            Chk_4.IsChecked = _structuredMitigationFilter.ElementAt(0).whether_book_value_assessment_done == "Yes" ? true : false;
-            Chk_5.IsChecked = _structuredMitigationFilter.ElementAt(0).whether_dismantling_orders_implemented == "Yes" ? true : false;
-            Chk_6.IsChecked = _structuredMitigationFilter.ElementAt(0).whether_identified_for_repair == "Yes" ? true : false;
-            Chk_7.IsChecked = _structuredMitigationFilter.ElementAt(0).Whether_RVS_is_done == "Yes" ? true : false;
-            Chk_8.IsChecked = _structuredMitigationFilter.ElementAt(0).Whether_Retrofitting_is_done == "Yes" ? true : false;
+            Chk_1.IsChecked = new[] { "Y", "Yes" }.Contains(_structuredMitigationFilter.ElementAt(0).whether_declared_unsafe);
+            Chk_2.IsChecked = new[] { "Y", "Yes" }.Contains(_structuredMitigationFilter.ElementAt(0).whether_resolution_sent_to_sdm);
+            Chk_3.IsChecked = new[] { "Y", "Yes" }.Contains(_structuredMitigationFilter.ElementAt(0).whether_joint_inspection_held_for_declaring_building_unsafe);
+            Chk_4.IsChecked = new[] { "Y", "Yes" }.Contains(_structuredMitigationFilter.ElementAt(0).whether_book_value_assessment_done);
+            Chk_5.IsChecked = new[] { "Y", "Yes" }.Contains(_structuredMitigationFilter.ElementAt(0).whether_dismantling_orders_implemented);
+            Chk_6.IsChecked = new[] { "Y", "Yes" }.Contains(_structuredMitigationFilter.ElementAt(0).whether_identified_for_repair);
+            Chk_7.IsChecked = new[] { "Y", "Yes" }.Contains(_structuredMitigationFilter.ElementAt(0).Whether_RVS_is_done);
+            Chk_8.IsChecked = new[] { "Y", "Yes" }.Contains(_structuredMitigationFilter.ElementAt(0).Whether_Retrofitting_is_done);
             Entry_Description.Text = _structuredMitigationFilter.ElementAt(0).declaring_unsafe_remarks;
             Entry_6Description.Text = _structuredMitigationFilter.ElementAt(0).repair_desc;
             // The stored file name is shown in the tappable label, which opens the image viewer.
@@ -253,6 +253,7 @@ namespace SchoolSafety
             Chk_8.IsChecked = false;
             Entry_Description.Text = null;
             Entry_6Description.Text = null;
+            ImportImg1 = null;
             Lbl_PDF_Uploeaded1.Text = null;
           }
         }
