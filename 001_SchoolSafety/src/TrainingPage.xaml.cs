@@ -343,10 +343,13 @@ namespace SchoolSafety
             }
             else
             {                
-                // A failed pick clears the new file and overwrites the label. The earlier server
-                // link is then gone from the label, so submit sends an empty annexure_i.
+                // A failed pick clears the new file. A server link already in the label is kept,
+                // so submit still sends the stored annexure_i.
                 PDF1 = "";
-                Lbl_PDF1_Uploeaded.Text = "Failed to Upload PDF !";
+                if (!(Lbl_PDF1_Uploeaded.Text ?? "N").Contains("http"))
+                {
+                    Lbl_PDF1_Uploeaded.Text = "Failed to Upload PDF !";
+                }
             }
         }
         private async void Btn_PDF2_Clicked(object sender, EventArgs e)
