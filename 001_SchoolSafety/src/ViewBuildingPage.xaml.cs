@@ -27,9 +27,9 @@ namespace SchoolSafety {
 
                     if (App.ListInfrastructure.Any())
                     {
-                        // Only the first record's declared building total is used; int.Parse
-                        // throws if No_of_buildings is empty or non-numeric.
-                        if (int.Parse(App.ListInfrastructure.ElementAt(0).No_of_buildings) > App.ListBuilding.Count())
+                        // Only the first record's declared building total is used; an empty or
+                        // non-numeric No_of_buildings keeps the add button hidden.
+                        if (int.TryParse(App.ListInfrastructure.ElementAt(0).No_of_buildings, out int noOfBuildings) && noOfBuildings > App.ListBuilding.Count())
                         {
                             Btn_AddNew.IsVisible = true;
                         }
