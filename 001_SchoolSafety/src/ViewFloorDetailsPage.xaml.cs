@@ -109,6 +109,8 @@ namespace SchoolSafety
 
         private void Btn_AddNew_Clicked(object sender, EventArgs e)
         {
+            if (Picker_Building.SelectedIndex < 0 || Picker_Building.SelectedIndex >= App.ListBuilding.Count)
+                return;
             Navigation.PushAsync(new FloorPage(App.ListBuilding.ElementAt(Picker_Building.SelectedIndex).buildings_id));
         }
 
