@@ -197,14 +197,13 @@ namespace SchoolSafety
         }
 
         /// <summary>
-        /// A blank entry is reset to "0" without re-totalling, because a zero adds nothing to the
-        /// sum. Only text that passes the numeric check triggers SumAllTeaching, so an invalid
-        /// value leaves the previous total in place.
+        /// A blank entry is reset to "0" and re-totalled. Only text that passes the numeric check
+        /// triggers SumAllTeaching, so an invalid value leaves the previous total in place.
         /// </summary>
         async void Entry_Male_Teachers_Unfocused(object sender, FocusEventArgs e)
         {
             if (string.IsNullOrEmpty(Entry_Male_Teachers.Text)) 
-            { Entry_Male_Teachers.Text = "0"; } 
+            { Entry_Male_Teachers.Text = "0"; SumAllTeaching(); } 
             else if(await App.ValidateNumaric(Entry_Male_Teachers.Text, "Male teachers count")){  SumAllTeaching();  }
         }
     }

@@ -212,13 +212,16 @@ namespace SchoolSafety
         }
 
         /// <summary>
-        /// Blanking a field resets it to "0" without recalculating the total; SumAll runs only
-        /// after a non-empty value passes the numeric check.
+        /// Blanking a field resets it to "0" and recalculates the total; a non-empty value is
+        /// totalled only after it passes the numeric check.
         /// </summary>
         private async void Entry_Male_Students_Unfocused(object sender, FocusEventArgs e)
         {
             if (string.IsNullOrEmpty(Entry_Male_Students.Text))
+            {
                 Entry_Male_Students.Text = "0";
+                SumAll();
+            }
             else if (await App.ValidateNumaric(Entry_Male_Students.Text, "Male students count"))
                 SumAll();
         }
@@ -226,7 +229,10 @@ namespace SchoolSafety
         private async void Entry_Female_Students_Unfocused(object sender, FocusEventArgs e)
         {
             if (string.IsNullOrEmpty(Entry_Female_Students.Text))
+            {
                 Entry_Female_Students.Text = "0";
+                SumAll();
+            }
             else if (await App.ValidateNumaric(Entry_Female_Students.Text, "Female students count"))
                 SumAll();
         }
@@ -234,7 +240,10 @@ namespace SchoolSafety
         private async void Entry_ThirdGender_Students_Unfocused(object sender, FocusEventArgs e)
         {
             if (string.IsNullOrEmpty(Entry_ThirdGender_Students.Text))
+            {
                 Entry_ThirdGender_Students.Text = "0";
+                SumAll();
+            }
             else if (await App.ValidateNumaric(Entry_ThirdGender_Students.Text, "Third gender students count"))
                 SumAll();
         }
@@ -358,14 +367,14 @@ namespace SchoolSafety
 
         /// <summary>
         /// Total is male + female + third gender only; for example, 120 + 115 + 2 = 237. With
-        /// MaxLength 8, each value is at most 99,999,999, so the sum fits in an int. int.Parse
-        /// throws on any non-numeric text in these three fields.
+        /// MaxLength 8, each value is at most 99,999,999, so the sum fits in an int. Text that is
+        /// not a plain integer counts as 0.
         /// </summary>
         private void SumAll()
         {
-            var male = string.IsNullOrEmpty(Entry_Male_Students.Text) ? 0 : int.Parse(Entry_Male_Students.Text);
-            var female = string.IsNullOrEmpty(Entry_Female_Students.Text) ? 0 : int.Parse(Entry_Female_Students.Text);
-            var gender = string.IsNullOrEmpty(Entry_ThirdGender_Students.Text) ? 0 : int.Parse(Entry_ThirdGender_Students.Text);
+            var male = int.TryParse(Entry_Male_Students.Text, out var maleValue) ? maleValue : 0;
+            var female = int.TryParse(Entry_Female_Students.Text, out var femaleValue) ? femaleValue : 0;
+            var gender = int.TryParse(Entry_ThirdGender_Students.Text, out var genderValue) ? genderValue : 0;
             Entry_Total_Students.Text = (male + female + gender).ToString();
         }
 
