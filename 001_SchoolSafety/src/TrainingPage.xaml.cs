@@ -363,7 +363,10 @@ namespace SchoolSafety
             else
             {                
                 PDF2 = "";
-                Lbl_PDF2_Uploeaded.Text = "Failed to Upload PDF !";
+                if (!(Lbl_PDF2_Uploeaded.Text ?? "N").Contains("http"))
+                {
+                    Lbl_PDF2_Uploeaded.Text = "Failed to Upload PDF !";
+                }
             }
         }
         private async void View_PDF1_Tapped(object sender, EventArgs e)
