@@ -104,26 +104,24 @@ namespace SchoolSafety {
 			}
 		}
 		async void Photo1_Clicked(System.Object sender, EventArgs e) {
-			// The old name and data are cleared before picking, so a cancelled pick (null result)
-			// leaves photo 1 empty rather than the previous one.
-			Lbl_PDF_Uploeaded1.Text = null;
-			ImportImg1 = null;
+			// A cancelled pick (null result) keeps the previous photo 1; a new one clears its old
+			// name.
 			var x = await App.UploadPhoto (Img_photo1);
 			if (x == null) {
 				return;
 			}
+			Lbl_PDF_Uploeaded1.Text = null;
 			// The result holds the image data at index 0 and its extension at index 1.
 			ImportImg1 = x[0];
 			Extension1 = x [1];
 		}
 		async void Photo2_Clicked(System.Object sender, EventArgs e) {
-			// Same clearing rule as photo 1: a cancelled pick leaves photo 2 empty.
-			Lbl_PDF_Uploeaded2.Text = null;
-			ImportImg2 = null;
+			// Same rule as photo 1: a cancelled pick keeps photo 2.
 			var x = await App.UploadPhoto (Img_photo2);
 			if (x == null) {
 				return;
 			}
+			Lbl_PDF_Uploeaded2.Text = null;
 			ImportImg2 = x[0];
 			Extension2 = x [1];
 		}

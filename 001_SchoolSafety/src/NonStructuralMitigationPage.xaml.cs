@@ -373,12 +373,10 @@ namespace SchoolSafety
 
         async void Photo1_Clicked(Object sender, System.EventArgs e)
         {
-            // The previous photo reference is cleared before picking. If the picker returns null,
-            // ImportImg1 stays empty.
-            ImportImg1 = ""; Lbl_PDF_Uploeaded1.Text = ImportImg1;
+            // If the picker returns null, the previous photo reference stays.
             String[] FE = await App.UploadPhoto(Img_photo1);
             // FE[0] holds the photo value that is sent as Photo1, and FE[1] holds its extension.
-            if (FE == null) { return; } else { ImportImg1 = FE[0]; Extension1 = FE[1]; };
+            if (FE == null) { return; } else { Lbl_PDF_Uploeaded1.Text = ""; ImportImg1 = FE[0]; Extension1 = FE[1]; };
         }
     }
 }

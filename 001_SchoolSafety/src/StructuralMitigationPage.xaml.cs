@@ -276,17 +276,14 @@ namespace SchoolSafety
 
     private async void Photo1_Clicked(object sender, EventArgs e)
     {
-      // The previous photo is cleared before picking. If the pick returns null, the page stays
-      // with no photo.
-      ImportImg1 = "";
-      Lbl_PDF_Uploeaded1.Text = ImportImg1;
-
+      // If the pick returns null, the previous photo stays; a new one clears its old name.
       string[] _result = await App.UploadPhoto(Img_photo1);
 
       if (_result == null)
       {
         return;
       }
+      Lbl_PDF_Uploeaded1.Text = "";
 
       // The first result element is what Update sends as Photo1, and the second is the extension.
       ImportImg1 = _result[0];
