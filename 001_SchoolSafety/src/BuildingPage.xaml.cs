@@ -66,8 +66,8 @@ namespace SchoolSafety
                         {
                             // Shows the counter while the registered building total exceeds
                             // the number of buildings already listed. Once the list reaches
-                            // the total, Save is hidden.
-                            if (int.Parse(App.ListInfrastructure.ElementAt(0).No_of_buildings) > App.ListBuilding.Count())
+                            // the total, or the total is empty or not a number, Save is hidden.
+                            if (int.TryParse(App.ListInfrastructure.ElementAt(0).No_of_buildings, out int noOfBuildings) && noOfBuildings > App.ListBuilding.Count())
                             {
                                 Lbl_countofbuilding.Text = string.Format("Update building {0} of {1}", App.ListBuilding.Count() + 1, App.ListInfrastructure.ElementAt(0).No_of_buildings);
                                 Btn_Update.IsVisible = true;
