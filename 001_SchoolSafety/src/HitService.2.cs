@@ -529,6 +529,7 @@ namespace SchoolSafety
         /// </summary>
         public static async Task GetInstitutionFundedBy()
         {
+            institutionFundedByDatabase = new InstitutionFundedByDatabase();
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
                 try
