@@ -68,6 +68,11 @@ namespace SchoolSafety.Tests
             s.Tap("Btn_Next");
             Assert.IsType<AddNewInstititePage>(s.Screen);
             Assert.Null(s.Server.School(NewSchool));
+            s.Type("Entry_Confrm_password", "Dharam123");
+            s.Type("Entry_password", "Dharam125");
+            s.Tap("Btn_Next");
+            Assert.Equal(s.Label("AddNewInstitite", "V_Entry_Confrm_password_Notmatched"), s.Alerts.Last().Split(": ", 2)[1]);
+            Assert.Null(s.Server.School(NewSchool));
         }
 
         [Fact]

@@ -281,6 +281,10 @@ namespace SchoolSafety.Tests
             Assert.Contains("School Safety: Please enter valid distance from school", s.Alerts);
             Assert.Equal("Please enter distance from school (in Km)!", Last(s));
             Assert.True(string.IsNullOrEmpty(s.Find<Entry>("Entry_Distance").Text));
+            s.Focus("Entry_Distance");
+            s.Do(() => s.Find<Entry>("Entry_Distance").Text = "2 km");
+            s.Tap("Btn_Update");
+            Assert.Equal("Please enter valid distance from school", Last(s));
             Assert.Empty(s.Server.Table(Tables.ReliefShelters));
         }
 

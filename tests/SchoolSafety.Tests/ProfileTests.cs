@@ -238,12 +238,17 @@ namespace SchoolSafety.Tests
             s.Type("Entry_Female_Teachers", "1a");
             Assert.EndsWith("Please enter valid Female teachers count", s.Alerts.Last());
             Assert.Equal("10", s.Find<Entry>("Entry_Total_Teachers").Text);
+            s.Type("Entry_ThirdGender_Teachers", "2");
+            Assert.Equal("12", s.Find<Entry>("Entry_Total_Teachers").Text);
+            s.Type("Entry_Male_Teachers", "");
+            Assert.Equal("2", s.Find<Entry>("Entry_Total_Teachers").Text);
         }
 
         static void AddEntity(Session s, string entity, string subEntity, string name)
         {
             s.Tap("Btn_AddNew");
-            s.Pick("Picker_ChooseEntity", entity);
+            if (entity != null)
+                s.Pick("Picker_ChooseEntity", entity);
             if (subEntity != null)
                 s.Pick("Picker_ChooseSubEntity", subEntity);
             s.Type("Entry_Name", name);
@@ -282,6 +287,17 @@ namespace SchoolSafety.Tests
                 Console.SetOut(console);
             }
             Assert.Contains("[device] launch tel://01772650001", printed.ToString());
+        }
+
+        [Fact]
+        public void AnEntityWithoutItsTypeIsRefused()
+        {
+            using var s = new Session().LoggedIn();
+            s.Tap("Lbl_Nearest_Information");
+            AddEntity(s, null, null, "Tehsil Office");
+            Assert.EndsWith("Please Select Entity", s.Alerts.Last());
+            Assert.False(s.Find<VisualElement>("Loading_activity").IsVisible);
+            Assert.Empty(s.Server.Table(Tables.SocialServices));
         }
 
         [Fact]
