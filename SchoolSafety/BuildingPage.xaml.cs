@@ -126,8 +126,8 @@ namespace SchoolSafety
             else
             {
                 Loading_activity.IsVisible = true;
-                HitService serices = new HitService();
-                await serices.GetLanguageMaster(pageID);
+                HitService hitService = new HitService();
+                await hitService.GetLanguageMaster(pageID);
                 Loading_activity.IsVisible = false;
             }
 

@@ -176,8 +176,8 @@ namespace SchoolSafety
         async void FillLable()
         {
             Loading_activity.IsVisible = true;
-            LanguageMasterDatabase Service = new LanguageMasterDatabase();
-            await Service.FillLanguageMasterAsync("");
+            LanguageMasterDatabase languageMasterDatabase = new LanguageMasterDatabase();
+            await languageMasterDatabase.FillLanguageMasterAsync("");
 
             Lbl_PleaseWait.Text = await App.LableTextAsync("common", "Lbl_PleaseWait", "Unknown");
             Lbl_app_nav.Text = await App.LableTextAsync("common", "Lbl_app_nav", "Unknown");

@@ -150,8 +150,8 @@ namespace SchoolSafety
             // is refilled from the local database for this page.
             if (App.ListLanguageMaster.Any())
             {
-                LanguageMasterDatabase categoryMaster = new LanguageMasterDatabase();
-                await categoryMaster.FillLanguageMasterAsync(pageID);
+                LanguageMasterDatabase languageMasterDatabase = new LanguageMasterDatabase();
+                await languageMasterDatabase.FillLanguageMasterAsync(pageID);
             }
             else
             {

@@ -104,8 +104,8 @@ namespace SchoolSafety
                 // only the first matching row is used.
                 if(!string.IsNullOrEmpty(Kit_ID))
                 {
-                    DM_EquipmentsDetails_Database BuildingFloor_Database = new DM_EquipmentsDetails_Database();
-                    var BuildingFloor_Details = BuildingFloor_Database.GetDM_EquipmentsDetails("Select * from DM_EquipmentsDetails where buiding_id = ? and floor_id = ? and dmkitid = ?", new string[] { this.Building_ID, this.Floor_ID, Kit_ID });
+                    DM_EquipmentsDetails_Database equipmentsDetailsDatabase = new DM_EquipmentsDetails_Database();
+                    var BuildingFloor_Details = equipmentsDetailsDatabase.GetDM_EquipmentsDetails("Select * from DM_EquipmentsDetails where buiding_id = ? and floor_id = ? and dmkitid = ?", new string[] { this.Building_ID, this.Floor_ID, Kit_ID });
                     if (BuildingFloor_Details.Any())
                     {
                         Entry_PersonInCharge.Text = BuildingFloor_Details.FirstOrDefault().person_in_charge;

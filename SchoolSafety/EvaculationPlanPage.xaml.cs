@@ -47,8 +47,8 @@ namespace SchoolSafety
             else
             {
                 Loading_activity.IsVisible = true;
-                var GetLanguageMaster = new HitService();
-                await GetLanguageMaster.GetLanguageMaster(pageID);
+                var hitService = new HitService();
+                await hitService.GetLanguageMaster(pageID);
                 Loading_activity.IsVisible = false;
             }
 

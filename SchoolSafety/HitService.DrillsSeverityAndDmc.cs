@@ -69,23 +69,23 @@ namespace SchoolSafety
                                 {
                                     if (keyvalue.Key.Trim() == "DrillDATA")
                                     {
-                                        var school_details = keyvalue.Value;
-                                        foreach (JToken JsonDataJToken in school_details)
+                                        var allData = keyvalue.Value;
+                                        foreach (JToken JsonDataJToken in allData)
                                         {
-                                            MockDrill Ii = new MockDrill();
-                                            Ii.udise_code = JsonDataJToken["udise_cd"].ToString();
-                                            Ii.academic_yr = JsonDataJToken["academic_yr"].ToString();
-                                            Ii.drill_id = JsonDataJToken["drill_id"].ToString();
-                                            Ii.drill_date = JsonDataJToken["drill_date"].ToString();
-                                            Ii.No_of_participating_students = JsonDataJToken["No_of_participating_students"].ToString();
-                                            Ii.No_of_participating_teachers = JsonDataJToken["No_of_participating_teachers"].ToString();
-                                            Ii.No_of_participating_no_teaching_staff = JsonDataJToken["No_of_participating_no_teaching_staff"].ToString();
-                                            Ii.contact_person_name = JsonDataJToken["ContactPersonName"].ToString();
-                                            Ii.email_id = JsonDataJToken["EmailID"].ToString();
-                                            Ii.std_code = JsonDataJToken["STDCode"].ToString();
-                                            Ii.tel_no = JsonDataJToken["ContactNo"].ToString();
-                                            Ii.is_count_after_evacuation = JsonDataJToken["HeadCount"].ToString();
-                                            Ii.is_debriefing_done = JsonDataJToken["Debriefing"].ToString();
+                                            MockDrill mockDrill = new MockDrill();
+                                            mockDrill.udise_code = JsonDataJToken["udise_cd"].ToString();
+                                            mockDrill.academic_yr = JsonDataJToken["academic_yr"].ToString();
+                                            mockDrill.drill_id = JsonDataJToken["drill_id"].ToString();
+                                            mockDrill.drill_date = JsonDataJToken["drill_date"].ToString();
+                                            mockDrill.No_of_participating_students = JsonDataJToken["No_of_participating_students"].ToString();
+                                            mockDrill.No_of_participating_teachers = JsonDataJToken["No_of_participating_teachers"].ToString();
+                                            mockDrill.No_of_participating_no_teaching_staff = JsonDataJToken["No_of_participating_no_teaching_staff"].ToString();
+                                            mockDrill.contact_person_name = JsonDataJToken["ContactPersonName"].ToString();
+                                            mockDrill.email_id = JsonDataJToken["EmailID"].ToString();
+                                            mockDrill.std_code = JsonDataJToken["STDCode"].ToString();
+                                            mockDrill.tel_no = JsonDataJToken["ContactNo"].ToString();
+                                            mockDrill.is_count_after_evacuation = JsonDataJToken["HeadCount"].ToString();
+                                            mockDrill.is_debriefing_done = JsonDataJToken["Debriefing"].ToString();
                                             // OtherActivities can carry both codes at once, so
                                             // each code is tested separately by substring. A flag
                                             // is set only when its code is present. An empty value
@@ -94,19 +94,19 @@ namespace SchoolSafety
                                             {
                                                 if (JsonDataJToken["OtherActivities"].ToString().Contains("FA"))
                                                 {
-                                                    Ii.is_first_aid = "FA";
+                                                    mockDrill.is_first_aid = "FA";
                                                 }
                                                 if (JsonDataJToken["OtherActivities"].ToString().Contains("SR"))
                                                 {
-                                                    Ii.is_search_rescue = "SR";
+                                                    mockDrill.is_search_rescue = "SR";
                                                 }
                                             }
-                                            Ii.Steps_taken_before = JsonDataJToken["Steps_taken_before"].ToString();
-                                            Ii.Suggestions_for_improvement = JsonDataJToken["Suggestions_for_improvement"].ToString();
-                                            Ii.photo1 = JsonDataJToken["UploadFile1"].ToString();
-                                            Ii.photo2 = JsonDataJToken["UploadFile2"].ToString();
-                                            Ii.photo3 = JsonDataJToken["UploadFile3"].ToString();
-                                            mockDrillDatabase.AddMockDrill(Ii);
+                                            mockDrill.Steps_taken_before = JsonDataJToken["Steps_taken_before"].ToString();
+                                            mockDrill.Suggestions_for_improvement = JsonDataJToken["Suggestions_for_improvement"].ToString();
+                                            mockDrill.photo1 = JsonDataJToken["UploadFile1"].ToString();
+                                            mockDrill.photo2 = JsonDataJToken["UploadFile2"].ToString();
+                                            mockDrill.photo3 = JsonDataJToken["UploadFile3"].ToString();
+                                            mockDrillDatabase.AddMockDrill(mockDrill);
 
                                         }
                                     }
@@ -217,9 +217,9 @@ namespace SchoolSafety
                                 {
                                     if (keyvalue.Key.Trim() == "DMCMembersDATA")
                                     {
-                                        var school_details = keyvalue.Value;
+                                        var allData = keyvalue.Value;
                                         DisasterSeverity DM = new DisasterSeverity();
-                                        foreach (JToken JsonDataJToken in school_details)
+                                        foreach (JToken JsonDataJToken in allData)
                                         {
                                             DM.disaster_id = JsonDataJToken["disaster_id"].ToString();
                                             DM.disaster_desc = JsonDataJToken["disaster_desc"].ToString();
@@ -330,9 +330,9 @@ namespace SchoolSafety
                                 {
                                     if (keyvalue.Key.Trim() == "DMCMembersDATA")
                                     {
-                                        var school_details = keyvalue.Value;
+                                        var allData = keyvalue.Value;
                                         DMCMembers DM = new DMCMembers();
-                                        foreach (JToken JsonDataJToken in school_details)
+                                        foreach (JToken JsonDataJToken in allData)
                                         {
                                             DM.udise_code = JsonDataJToken["udise_code"].ToString();
                                             DM.academic_yr = JsonDataJToken["academic_yr"].ToString();
@@ -449,9 +449,9 @@ namespace SchoolSafety
                                 {
                                     if (keyvalue.Key.Trim() == "dmcmembersdesignation")
                                     {
-                                        var school_details = keyvalue.Value;
+                                        var allData = keyvalue.Value;
                                         DMCMemberDesignation DM = new DMCMemberDesignation();
-                                        foreach (JToken JsonDataJToken in school_details)
+                                        foreach (JToken JsonDataJToken in allData)
                                         {
                                             DM.ID = JsonDataJToken["ID"].ToString();
                                             DM.NM = JsonDataJToken["NM"].ToString();

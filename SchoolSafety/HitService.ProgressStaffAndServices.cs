@@ -284,35 +284,35 @@ namespace SchoolSafety
                                         {
                                             // A fresh StaffDetails is built per item, so every
                                             // stored row is a distinct object.
-                                            StaffDetails g = new StaffDetails();
+                                            StaffDetails staffDetails = new StaffDetails();
                                             // Indexing a missing property returns null, and
                                             // calling ToString on it throws. Every field listed
                                             // below must therefore be present in each staff item,
                                             // or the whole sync fails after the delete.
-                                            g.institution_name =(pair1["institution_name"]).ToString();
-                                            g.udise_code = (pair1["udise_code"]).ToString();
-                                            g.academic_yr = (pair1["academic_yr"]).ToString();
-                                            g.total_teaching_staff_no = (pair1["total_teaching_staff_no"]).ToString();
-                                            g.male_teaching_st_no = (pair1["male_teaching_st_no"]).ToString();
-                                            g.female_teaching_st_no = (pair1["female_teaching_st_no"]).ToString();
-                                            g.third_gender_teaching_st_no = (pair1["third_gender_teaching_st_no"]).ToString();
-                                            g.specially_abled_teaching_st_no = (pair1["specially_abled_teaching_st_no"]).ToString();
-                                            g.specially_abled_teaching_st_details = (pair1["specially_abled_teaching_st_details"]).ToString();
-                                            g.medication_required_teaching_st_no = (pair1["medication_required_teaching_st_no"]).ToString();
-                                            g.medication_required_teaching_st_details = (pair1["medication_required_teaching_st_details"]).ToString();
-                                            g.total_non_teaching_staff_no = (pair1["total_non_teaching_staff_no"]).ToString();
-                                            g.male_non_teaching_st_no = (pair1["male_non_teaching_st_no"]).ToString();
-                                            g.female_non_teaching_st_no = (pair1["female_non_teaching_st_no"]).ToString();
-                                            g.third_gender_non_teaching_st_no = (pair1["third_gender_non_teaching_st_no"]).ToString();
-                                            g.specially_abled_non_teaching_st_no = (pair1["specially_abled_non_teaching_st_no"]).ToString();
-                                            g.specially_abled_non_teaching_st_details = (pair1["specially_abled_non_teaching_st_details"]).ToString();
-                                            g.medication_required_non_teaching_st_no = (pair1["medication_required_non_teaching_st_no"]).ToString();
-                                            g.medication_required_non_teaching_st_details = (pair1["medication_required_non_teaching_st_details"]).ToString();
+                                            staffDetails.institution_name =(pair1["institution_name"]).ToString();
+                                            staffDetails.udise_code = (pair1["udise_code"]).ToString();
+                                            staffDetails.academic_yr = (pair1["academic_yr"]).ToString();
+                                            staffDetails.total_teaching_staff_no = (pair1["total_teaching_staff_no"]).ToString();
+                                            staffDetails.male_teaching_st_no = (pair1["male_teaching_st_no"]).ToString();
+                                            staffDetails.female_teaching_st_no = (pair1["female_teaching_st_no"]).ToString();
+                                            staffDetails.third_gender_teaching_st_no = (pair1["third_gender_teaching_st_no"]).ToString();
+                                            staffDetails.specially_abled_teaching_st_no = (pair1["specially_abled_teaching_st_no"]).ToString();
+                                            staffDetails.specially_abled_teaching_st_details = (pair1["specially_abled_teaching_st_details"]).ToString();
+                                            staffDetails.medication_required_teaching_st_no = (pair1["medication_required_teaching_st_no"]).ToString();
+                                            staffDetails.medication_required_teaching_st_details = (pair1["medication_required_teaching_st_details"]).ToString();
+                                            staffDetails.total_non_teaching_staff_no = (pair1["total_non_teaching_staff_no"]).ToString();
+                                            staffDetails.male_non_teaching_st_no = (pair1["male_non_teaching_st_no"]).ToString();
+                                            staffDetails.female_non_teaching_st_no = (pair1["female_non_teaching_st_no"]).ToString();
+                                            staffDetails.third_gender_non_teaching_st_no = (pair1["third_gender_non_teaching_st_no"]).ToString();
+                                            staffDetails.specially_abled_non_teaching_st_no = (pair1["specially_abled_non_teaching_st_no"]).ToString();
+                                            staffDetails.specially_abled_non_teaching_st_details = (pair1["specially_abled_non_teaching_st_details"]).ToString();
+                                            staffDetails.medication_required_non_teaching_st_no = (pair1["medication_required_non_teaching_st_no"]).ToString();
+                                            staffDetails.medication_required_non_teaching_st_details = (pair1["medication_required_non_teaching_st_details"]).ToString();
                                             // The JSON keys UploadPDF and UploadPDF_NT map to the
                                             // teaching and non-teaching PDF fields respectively.
-                                            g.TS_Upload_PDF = (pair1["UploadPDF"]).ToString();
-                                            g.NS_Upload_PDF = (pair1["UploadPDF_NT"]).ToString();
-                                            staffDetailsDatabase.AddStaffDetails(g);
+                                            staffDetails.TS_Upload_PDF = (pair1["UploadPDF"]).ToString();
+                                            staffDetails.NS_Upload_PDF = (pair1["UploadPDF_NT"]).ToString();
+                                            staffDetailsDatabase.AddStaffDetails(staffDetails);
 
                                         }
                                     }

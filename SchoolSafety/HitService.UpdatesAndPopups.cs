@@ -567,14 +567,14 @@ namespace SchoolSafety
                                             if (x.Key == "Institution Funded By")
                                             {
                                                 JToken jToken = x.Value;
-                                                InstitutionFundedBy disaster_Pupup = new InstitutionFundedBy();
+                                                InstitutionFundedBy institutionFundedBy = new InstitutionFundedBy();
                                                 foreach (var item in jToken)
                                                 {
-                                                    disaster_Pupup.institution_funded_by = item["institution_funded_by"].ToString();
-                                                    disaster_Pupup.institution_funded_by_desc = item["institution_funded_by_desc"].ToString();
-                                                    disaster_Pupup.institution_funded_by_desc_hi = item["institution_funded_by_desc_hi"].ToString();
+                                                    institutionFundedBy.institution_funded_by = item["institution_funded_by"].ToString();
+                                                    institutionFundedBy.institution_funded_by_desc = item["institution_funded_by_desc"].ToString();
+                                                    institutionFundedBy.institution_funded_by_desc_hi = item["institution_funded_by_desc_hi"].ToString();
 
-                                                    institutionFundedByDatabase.AddInstitutionFundedBy(disaster_Pupup);
+                                                    institutionFundedByDatabase.AddInstitutionFundedBy(institutionFundedBy);
                                                     requiredUpdateDatabase.UpdateDataDone("InstitutionFundedBy");
                                                     requiredUpdateDatabase.FillRequiredUpdate();
                                                 }

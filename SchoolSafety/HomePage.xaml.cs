@@ -42,18 +42,18 @@ namespace SchoolSafety
         private async void FillLable()
         {
 
-            HitService apii = new HitService();
+            HitService hitService = new HitService();
             string pageID = "home";
 
 
-            LanguageMasterDatabase llm = new LanguageMasterDatabase();
+            LanguageMasterDatabase languageMasterDatabase = new LanguageMasterDatabase();
             // The stored labels load first. The server is asked only when nothing is cached, so a
             // warm cache never causes a network call here.
-            await llm.FillLanguageMasterAsync("");
+            await languageMasterDatabase.FillLanguageMasterAsync("");
             if (!App.ListLanguageMaster.Any())
             {
                 Loading_activity.IsVisible = true;
-                await apii.GetLanguageMaster(pageID);
+                await hitService.GetLanguageMaster(pageID);
                 Loading_activity.IsVisible = false;
             }
             // This label comes from the "common" form, so it is set even when no "home" labels

@@ -46,14 +46,14 @@ namespace SchoolSafety
             // fetched from the server while the wait overlay is shown.
             if (App.ListLanguageMaster.Any())
             {
-                var cc = new LanguageMasterDatabase();
-                await cc.FillLanguageMasterAsync(pageID);
+                var languageMasterDatabase = new LanguageMasterDatabase();
+                await languageMasterDatabase.FillLanguageMasterAsync(pageID);
             }
             else
             {
                 Loading_activity.IsVisible = true;
-                var cc = new HitService();
-                await cc.GetLanguageMaster(pageID);
+                var hitService = new HitService();
+                await hitService.GetLanguageMaster(pageID);
                 Loading_activity.IsVisible = false;
             }
 

@@ -80,14 +80,14 @@ namespace SchoolSafety
             // from the server with the wait overlay shown.
             if (App.ListLanguageMaster.Any())
             {               
-                LanguageMasterDatabase dvm = new LanguageMasterDatabase();
-                await dvm.FillLanguageMasterAsync(pageID);
+                LanguageMasterDatabase languageMasterDatabase = new LanguageMasterDatabase();
+                await languageMasterDatabase.FillLanguageMasterAsync(pageID);
             }
             else
             {
                 Loading_activity.IsVisible = true;
-                HitService dvn = new HitService();
-                await dvn.GetLanguageMaster(pageID);
+                HitService hitService = new HitService();
+                await hitService.GetLanguageMaster(pageID);
                 Loading_activity.IsVisible = false;
             }
 

@@ -53,8 +53,8 @@ namespace SchoolSafety {
             else
             {
                 Loading_activity.IsVisible = true;
-                var up = new HitService();
-                await up.GetLanguageMaster(pageID);
+                var hitService = new HitService();
+                await hitService.GetLanguageMaster(pageID);
                 Loading_activity.IsVisible = false;
             }
             Lbl_PleaseWait.Text = await App.LableTextAsync("common", "Lbl_PleaseWait", "Unknown");

@@ -31,8 +31,8 @@ namespace SchoolSafety
             // otherwise they are fetched over the service with the loading overlay shown.
             if (App.ListLanguageMaster.Any())
             {
-                var temp = new LanguageMasterDatabase();
-                await temp.FillLanguageMasterAsync(pageID);
+                var languageMasterDatabase = new LanguageMasterDatabase();
+                await languageMasterDatabase.FillLanguageMasterAsync(pageID);
             }
             else
             {

@@ -32,8 +32,8 @@ namespace SchoolSafety
                 // The overlay is shown only while the language master is fetched from the service,
                 // since the cached path needs no wait.
                 Loading_activity.IsVisible = true;
-                HitService getLanguageMaster = new HitService();
-                await getLanguageMaster.GetLanguageMaster(pageID);
+                HitService hitService = new HitService();
+                await hitService.GetLanguageMaster(pageID);
                 Loading_activity.IsVisible = false;
             }
             Lbl_PleaseWait.Text = await App.LableTextAsync("common", "Lbl_PleaseWait",  "Unknown");

@@ -42,8 +42,8 @@ namespace SchoolSafety
             else
             {
                 Loading_activity.IsVisible = true;
-                HitService _hs = new HitService();
-                await _hs.GetLanguageMaster(pageID);
+                HitService hitService = new HitService();
+                await hitService.GetLanguageMaster(pageID);
                 Loading_activity.IsVisible = false;
             }
 

@@ -27,8 +27,8 @@ namespace SchoolSafety
             // entries; otherwise they are fetched from the server behind the loading overlay.
             if (App.ListLanguageMaster.Any() == true)
             {
-                var DBA = new LanguageMasterDatabase();
-                await DBA.FillLanguageMasterAsync(pageID);
+                var languageMasterDatabase = new LanguageMasterDatabase();
+                await languageMasterDatabase.FillLanguageMasterAsync(pageID);
             }
 
             else
