@@ -55,10 +55,9 @@ namespace SchoolSafety
                     string photo_ex3 = HttpUtility.UrlEncode(Details.FirstOrDefault().Extension3);
                     string ip_address = await GetIPAddress();
                     // The body is built by hand in form-urlencoded form, so every value has to be
-                    // encoded before it is added. Formatting null into the string leaves
-                    // Mac_address present but empty.
+                    // encoded before it is added. Mac_address is sent present but empty.
                     var content = new StringContent("udise_cd=" + udise + "&academic_yr=" + ay + "&drill_date=" + drill_date + "&No_of_participating_students=" + NOS + "&No_of_participating_teachers=" + NOT + "&No_of_participating_no_teaching_staff=" + NOP + "&Steps_taken_before=" + Step + "&Suggestions_for_improvement=" + sugg +
-                        "&photo1=" + Photo1 + "&photo2=" + Photo2 + "&photo3=" + Photo3 + "&Extension1=" + photo_ex1 + "&Extension2=" + photo_ex2 + "&Extension3=" + photo_ex3 + "&ip_address=" + HttpUtility.UrlEncode(AESCryptography.EncryptAES(ip_address)) + string.Format("&Mac_address={0}", (string)null) +
+                        "&photo1=" + Photo1 + "&photo2=" + Photo2 + "&photo3=" + Photo3 + "&Extension1=" + photo_ex1 + "&Extension2=" + photo_ex2 + "&Extension3=" + photo_ex3 + "&ip_address=" + HttpUtility.UrlEncode(AESCryptography.EncryptAES(ip_address)) + "&Mac_address=" +
                         "&drills_id=" + HttpUtility.UrlEncode(AESCryptography.EncryptAES(Details.FirstOrDefault().drill_id)) +
                         "&contact_person_name=" + HttpUtility.UrlEncode(AESCryptography.EncryptAES(Details.FirstOrDefault().contact_person_name)) +
                         "&email_id=" + HttpUtility.UrlEncode(AESCryptography.EncryptAES(Details.FirstOrDefault().email_id)) +
@@ -160,9 +159,9 @@ namespace SchoolSafety
                     string dmcid = HttpUtility.UrlEncode(AESCryptography.EncryptAES(Details.FirstOrDefault().dmcid));
 
                     string ip_address = await GetIPAddress();
-                    // Formatting null into the string sends Mac_address as an empty value.
+                    // Mac_address is sent as an empty value.
                     var content = new StringContent("udise_code=" + udise + "&academic_yr=" + ay + "&name_member=" + name_member + "&member_desg_cd=" + member_desg_cd + "&member_description=" + member_description + "&mobile_no=" + mobile_no + "&std_cd=" + std_cd + "&telephone_no=" + telephone_no + "&email_address=" + email_address + "&dmcid=" + dmcid +
-                         "&ip_address=" + HttpUtility.UrlEncode(AESCryptography.EncryptAES(ip_address)) + string.Format("&Mac_address={0}", (string)null)
+                         "&ip_address=" + HttpUtility.UrlEncode(AESCryptography.EncryptAES(ip_address)) + "&Mac_address="
                         + "", Encoding.UTF8, "application/x-www-form-urlencoded");
 
                     HttpResponseMessage response = await client.PostAsync(client.BaseAddress, content);
