@@ -451,10 +451,10 @@ namespace SchoolSafety
 
             try
             {
-                var image = new WebClient();
+                var webClient = new WebClient();
                 // The download is awaited inside the selection handler, so the page stays
                 // responsive while the block list arrives. It repeats on every district change.
-                var json = await image.DownloadStringTaskAsync(myurl);
+                var json = await webClient.DownloadStringTaskAsync(myurl);
 
                 //==================Display Blocks
                 JArray jarrayObj = JArray.Parse(json);

@@ -33,7 +33,6 @@ namespace SchoolSafety
                 try
                 {
                     var saltkey = App.GenerateRandomSeed();
-                    Models.Sha256Hash.Sha256(password);
                     var HashedPassword = Models.Sha256Hash.Sha256(saltkey + Models.Sha256Hash.Sha256(password));
                     var client = new HttpClient();
                     client.BaseAddress = new Uri(App.Method_Name + "/UserAuthentication");
