@@ -94,20 +94,12 @@ namespace SchoolSafety
         }
         async void Photo1_Clicked(object sender, EventArgs e)
         {
-            var previousText = Lbl_PDF_Uploeaded.Text;
-            var previousImg = ImportImg1;
-            Lbl_PDF_Uploeaded.Text = null;
-            // The old map is cleared before picking. If the upload is cancelled (null result), the
-            // previous map is restored.
-            ImportImg1 = null;
-
+            // If the upload is cancelled (null result), the previous map stays; a new one clears
+            // the old name.
             var str = await App.UploadPhoto(Img_photo1);
             if (str == null)
-            {
-                Lbl_PDF_Uploeaded.Text = previousText;
-                ImportImg1 = previousImg;
                 return;
-            }
+            Lbl_PDF_Uploeaded.Text = null;
 
             // UploadPhoto returns the map data at index 0 and its file extension at index 1.
             ImportImg1 = str[0];
