@@ -222,17 +222,19 @@ namespace SchoolSafety
             .CustomStructuredMitigationList("Select * from structuredMitigation where building_id = ?",
               BuildingID).ToList();
 
-          // Only the first saved row for the building is used.
+          // Only the first saved row for the building is used. A box is ticked for the "Y" that
+          // Update saves, or for "Yes".
+          bool Ticked(string answer) => answer == "Y" || answer == "Yes";
           if (_structuredMitigationFilter.Any())
           {
-            Chk_1.IsChecked = new[] { "Y", "Yes" }.Contains(_structuredMitigationFilter.ElementAt(0).whether_declared_unsafe);
-            Chk_2.IsChecked = new[] { "Y", "Yes" }.Contains(_structuredMitigationFilter.ElementAt(0).whether_resolution_sent_to_sdm);
-            Chk_3.IsChecked = new[] { "Y", "Yes" }.Contains(_structuredMitigationFilter.ElementAt(0).whether_joint_inspection_held_for_declaring_building_unsafe);
-            Chk_4.IsChecked = new[] { "Y", "Yes" }.Contains(_structuredMitigationFilter.ElementAt(0).whether_book_value_assessment_done);
-            Chk_5.IsChecked = new[] { "Y", "Yes" }.Contains(_structuredMitigationFilter.ElementAt(0).whether_dismantling_orders_implemented);
-            Chk_6.IsChecked = new[] { "Y", "Yes" }.Contains(_structuredMitigationFilter.ElementAt(0).whether_identified_for_repair);
-            Chk_7.IsChecked = new[] { "Y", "Yes" }.Contains(_structuredMitigationFilter.ElementAt(0).Whether_RVS_is_done);
-            Chk_8.IsChecked = new[] { "Y", "Yes" }.Contains(_structuredMitigationFilter.ElementAt(0).Whether_Retrofitting_is_done);
+            Chk_1.IsChecked = Ticked(_structuredMitigationFilter.ElementAt(0).whether_declared_unsafe);
+            Chk_2.IsChecked = Ticked(_structuredMitigationFilter.ElementAt(0).whether_resolution_sent_to_sdm);
+            Chk_3.IsChecked = Ticked(_structuredMitigationFilter.ElementAt(0).whether_joint_inspection_held_for_declaring_building_unsafe);
+            Chk_4.IsChecked = Ticked(_structuredMitigationFilter.ElementAt(0).whether_book_value_assessment_done);
+            Chk_5.IsChecked = Ticked(_structuredMitigationFilter.ElementAt(0).whether_dismantling_orders_implemented);
+            Chk_6.IsChecked = Ticked(_structuredMitigationFilter.ElementAt(0).whether_identified_for_repair);
+            Chk_7.IsChecked = Ticked(_structuredMitigationFilter.ElementAt(0).Whether_RVS_is_done);
+            Chk_8.IsChecked = Ticked(_structuredMitigationFilter.ElementAt(0).Whether_Retrofitting_is_done);
             Entry_Description.Text = _structuredMitigationFilter.ElementAt(0).declaring_unsafe_remarks;
             Entry_6Description.Text = _structuredMitigationFilter.ElementAt(0).repair_desc;
             // The stored file name is shown in the tappable label, which opens the image viewer.
