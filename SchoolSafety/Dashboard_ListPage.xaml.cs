@@ -100,7 +100,6 @@ namespace SchoolSafety
                         {
                             Picker_Block.SelectedIndex = 0;
                             await System.Threading.Tasks.Task.Delay(80);
-                            await System.Threading.Tasks.Task.Delay(80);
                         }
                     }
                     else
