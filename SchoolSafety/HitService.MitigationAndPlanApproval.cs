@@ -16,18 +16,14 @@ namespace SchoolSafety
     public partial class HitService
     {
         /// <summary>
-        /// Clears the local structural mitigation table, then downloads this school's records for
-        /// the selected academic year and stores them. Returns 200 on success, the server's own
+        /// Downloads this school's structural mitigation records for the selected academic year
+        /// and stores them in place of the local ones. Returns 200 on success, the server's own
         /// status code when it reports a failure, and 500 for every other failure, including no
         /// internet.
         /// </summary>
         public static async Task<int> Getstructuredmitigation()
         {
             StructuredMitigationDatabase dbms = new StructuredMitigationDatabase();
-            // The table is emptied before the connectivity check and before the request. Being
-            // offline, a timeout or a server error therefore all leave it empty rather than
-            // holding the previous data.
-            dbms.DeleteStructuredMitigation();
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
 
@@ -56,6 +52,9 @@ namespace SchoolSafety
                         // catch turns that into 500.
                         if (parsed["Result"][0]["Status_Code"].ToString() == "200")
                         {
+                            // The table is emptied only once the server has answered 200, so being
+                            // offline, a timeout or a server error keep the stored records.
+                            dbms.DeleteStructuredMitigation();
 
                             // Only the property whose trimmed key matches is read. If the server
                             // leaves it out, the method still returns 200 with an empty table.
@@ -159,13 +158,11 @@ namespace SchoolSafety
         /// <summary>
         /// Same flow as Getstructuredmitigation, but for non-structural records, which also carry
         /// floor, area and falling-hazard fields. It has the same return codes and the same
-        /// clearing of the table before the request.
+        /// clearing of the table once the server answers 200.
         /// </summary>
         public static async Task<int> Getnon_structuredmitigation()
         {
             Non_StructuredMitigationDatabase dbms = new Non_StructuredMitigationDatabase();
-            // Emptied before the request, so any failure leaves no non-structural rows stored.
-            dbms.DeleteNon_StructuredMitigation();
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
 
@@ -190,6 +187,8 @@ namespace SchoolSafety
                     {
                         if (parsed["Result"][0]["Status_Code"].ToString() == "200")
                         {
+                            // Emptied only after a 200, so any failure keeps the stored rows.
+                            dbms.DeleteNon_StructuredMitigation();
 
                             foreach (KeyValuePair<string, JToken> subparse in parsed)
                             {

@@ -242,6 +242,15 @@ namespace SchoolSafety.Tests
             Assert.StartsWith(s.Server.Address + "/files/", photo);
             s.Tap("Lbl_PDF_Uploeaded1");
             Assert.Equal(photo, ((UrlWebViewSource)s.Find<WebView>("custom_webbrowser").Source).Url);
+
+            // A service that does not answer leaves the stored answers to be shown.
+            s.Do(() => s.Screen.Navigation.PopAsync());
+            s.Tap("Btn_Cancel");
+            s.Server.Stop();
+            s.Tap("Lbl_S_Mitigation");
+            Assert.Equal(s.Label("common", "server_not_responding_showing_offline"), Message(s));
+            s.Pick("Picker_Building", "Main Block");
+            Assert.True(s.Find<CheckBox>("Chk_1").IsChecked);
         }
 
         [Fact]
@@ -280,6 +289,14 @@ namespace SchoolSafety.Tests
             Assert.True(s.Find<RadioButton>("Rdo_ActionTaken_Yes").IsChecked);
             Assert.Equal("Shelves anchored", s.Find<Entry>("Entry_Description").Text);
             Assert.StartsWith(s.Server.Address + "/files/", s.Find<Label>("Lbl_PDF_Uploeaded1").Text);
+
+            // A service that does not answer leaves the stored answers to be shown.
+            s.Tap("Btn_Cancel");
+            s.Server.Stop();
+            s.Tap("Lbl_NS_Mitigation");
+            Assert.Equal(s.Label("common", "server_not_responding_showing_offline"), Message(s));
+            s.Pick("Picker_Floor", "Ground Floor");
+            Assert.Equal("Shelves anchored", s.Find<Entry>("Entry_Description").Text);
         }
 
         [Fact]
