@@ -36,9 +36,8 @@ namespace SchoolSafety
         }
         public string UpdateDataDone(string mastername)
         {
-            // The name is wrapped in % signs, so a substring match clears the flag: "Staff" also
-            // clears "StaffDetails".
-            conn.Query<RequiredUpdate>("update RequiredUpdate set UpdateY_N = 'N' where MasterName like ?", "%" + mastername + "%");
+            // Only the master of this name is marked done (LIKE without wildcards, so case aside).
+            conn.Query<RequiredUpdate>("update RequiredUpdate set UpdateY_N = 'N' where MasterName like ?", mastername);
             return "success";
         }
         /// <summary>
