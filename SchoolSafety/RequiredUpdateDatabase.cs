@@ -36,7 +36,7 @@ namespace SchoolSafety
         }
         public string UpdateDataDone(string mastername)
         {
-            // Only the master of this name is marked done (LIKE without wildcards, so case aside).
+            // Only the master of this name is marked done: LIKE with no wildcards, so only case may differ.
             conn.Query<RequiredUpdate>("update RequiredUpdate set UpdateY_N = 'N' where MasterName like ?", mastername);
             return "success";
         }
